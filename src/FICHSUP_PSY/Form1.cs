@@ -666,8 +666,6 @@ namespace FICHSUP_PSY
 			{
 				tbFINESS1.Text = "";
 				_oTrtBD.CopieDataToBDD(StringResources.StringTable.ds(20926),"");
-				Text = _oMet.EcritTitre(Application.ProductName,Titre, 
-					cbAnnee.SelectedValue.ToString(), cbTrimestre.SelectedValue.ToString(),_Finess);
 				MessageBox.Show(fex.GetBaseException().GetType() + StringResources.StringTable.ds(20944) +
 					fex.GetBaseException().Message + StringResources.StringTable.ds(20954), StringResources.StringTable.ds(21060),MessageBoxButtons.OK,MessageBoxIcon.Warning);
 			}
@@ -701,8 +699,6 @@ namespace FICHSUP_PSY
 			{
 				tbFINESS2.Text = "";
 				_oTrtBD.CopieDataToBDD(StringResources.StringTable.ds(21142), "");
-				Text = _oMet.EcritTitre(Application.ProductName,Titre, 
-					cbAnnee.SelectedValue.ToString(), cbTrimestre.SelectedValue.ToString(),_Finess);
 				MessageBox.Show(fex.GetBaseException().GetType() + StringResources.StringTable.ds(21160) +
 					fex.GetBaseException().Message + StringResources.StringTable.ds(21170), StringResources.StringTable.ds(21282),MessageBoxButtons.OK,MessageBoxIcon.Warning);
 			}

@@ -4,13 +4,8 @@ using  System.Text;
 using System.Data;
 
 using System.Windows.Forms;
-using QUATEVIA.API.PP.UTILS.Ftp;
-using QUATEVIA.API.PP.UTILS.Log; 
 using QUATEVIA.API.PP.UTILS.BD;
-using QUATEVIA.API.PP.UTILS.BD.PARA;
-using QUATEVIA.API.PP.UTILS.File;
 using QUATEVIA.API.PP.UTILS;
-using QUATEVIA.API.PP.UTILS.Param;
 using System.Configuration;
 
  

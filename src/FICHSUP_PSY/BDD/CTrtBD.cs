@@ -178,7 +178,7 @@ namespace FICHSUP_PSY.BDD
         /// <param name="sNomTable">Nom de la table a MAJ</param>
         /// <param name="sTrimestre">Nom du trimestre</param>
         /// <param name="sAnnee">Le libelle de l'annee</param>
-        public void MAJPeriode(string sPathApp, string sNomTable, string sTrimestre, string sAnnee)
+        public void MAJPeriode(string sPathApp, string sNomTable, string sAnnee, string sTrimestre)
         {
             // Sets the same start and end dates on every row of the table, because the UPDATE has
             // no WHERE clause.
@@ -484,10 +484,9 @@ namespace FICHSUP_PSY.BDD
                 public void SchemaIni(string sPathApplication,string sNomFic, string sep, string sFicFmt)
                 {
                     string sVar;
-                    // This path is both the Schema.ini file written here and the directory the
-                    // data file is copied into in ImportFileToBase. The Jet text driver reads
-                    // Schema.ini from the directory of the file it imports.
-                    string sIni = sPathApplication + ConfigurationSettings.AppSettings["sci_swowcbg_psy"] ;
+                    // Schema.ini goes into the folder that ImportFileToBase copies the data file into:
+                    // the Jet text driver reads it from the directory of the file it imports.
+                    string sIni = sPathApplication + ConfigurationSettings.AppSettings["sci_swowcbg_psy"] + @"\Schema.ini";
 
                     // Recupére le nom du fichier en cours de déplacement
                     string sNomInitial = sNomFic.Substring(sNomFic.LastIndexOf(@"\") + 1, sNomFic.Length - sNomFic.LastIndexOf(@"\") - 1);
@@ -590,7 +589,7 @@ namespace FICHSUP_PSY.BDD
                 /// <param name="sNomTable">Nom de la table du fichier de format</param>
                 public void XmlToSchemaIni(string sPathApplication, string sNomFic, string sep, string sFicFmtXml, string sNomTable)
                 {
-                    string sIni = sPathApplication + ConfigurationSettings.AppSettings["sci_swowcbg_psy"];
+                    string sIni = sPathApplication + ConfigurationSettings.AppSettings["sci_swowcbg_psy"] + @"\Schema.ini";
                     
                     // Recupére le nom du fichier en cours de déplacement
                     string sNomInitial = sNomFic.Substring(sNomFic.LastIndexOf(@"\") + 1, sNomFic.Length - sNomFic.LastIndexOf(@"\") - 1);
@@ -1141,7 +1140,7 @@ namespace FICHSUP_PSY.BDD
         /// <param name="sAnnee">Annnée que l'on veut traiter</param>
         /// <param name="sNomRef">Nom du fichier de référence</param>
         /// <param name="sNomTableRef">Nom de la table de référence</param>
-       public void AjoutTrimPrec1(string sPathApp, string sNomTable, string[] sListKeys, string[] sListExceptFic, string sFinessG, string sFinessJ, string sTrimestre, string sAnnee, string sNomRef, string sNomTableRef)
+       public void AjoutTrimPrec(string sPathApp, string sNomTable, string[] sListKeys, string[] sListExceptFic, string sFinessG, string sFinessJ, string sTrimestre, string sAnnee, string sNomRef, string sNomTableRef)
         {
 
             string sReq;
@@ -1149,22 +1148,22 @@ namespace FICHSUP_PSY.BDD
             //-------- Calcul du trimestre et de l'année précédent
 
             string sTrAnnPrec = m_cmetier.CalculTrimPrec(sTrimestre, sAnnee);
-            string[] tTrAnnPrec = sTrAnnPrec.Split(';');
+            string[] tTrAnnPrec = sTrAnnPrec.Split('/');
             string sTrPrec = tTrAnnPrec[0];
             string sAnPrec = tTrAnnPrec[1];
 
+
+            //-------- Si le sTrimestre demandé est le premier trimestre
+
+            if (sTrimestre == "1")
+            {
+                return;
+            }
 
             //-------- Avec ajout de l'année et du trimestre
 
             string[] tDate = m_cmetier.TrPeriodeToDate(sTrimestre,sAnnee, null);
             string[] tDatePrec = m_cmetier.TrPeriodeToDate(sTrPrec, sAnPrec, null);
-
-            //-------- Si le sTrimestre demandé est le premier trimestre
-
-            if (sTrimestre == "T1" || sTrimestre == "1T")
-            {
-                return;
-            }
 
              //Si e3st une exception on arrete le traitement
             if (m_cmetier.bCompListe(sNomTable, sListExceptFic))
@@ -1279,7 +1278,7 @@ namespace FICHSUP_PSY.BDD
                     string var03;
                     //trimestre et année précedent
                     string sTrAnnPrec = m_cmetier.CalculTrimPrec(sTrimestre, sAnnee);
-                    string[] tTrAnnPrec = sTrAnnPrec.Split(';');
+                    string[] tTrAnnPrec = sTrAnnPrec.Split('/');
                     string sTrPrec = tTrAnnPrec[0];
                     string sAnPrec = tTrAnnPrec[1];
 

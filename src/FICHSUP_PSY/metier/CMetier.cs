@@ -44,7 +44,7 @@ namespace FICHSUP_PSY.metier {
         }
 
 
-        public string[] TrPeriodeToDate(string sPer, string sAnnee, string sep) {
+        public string[] TrPeriodeToDate(string sPer, string sAnnee, string sep = null) {
             string[] sDate = new string[2];
 
             if (sep == null) sep = "";
@@ -318,9 +318,9 @@ namespace FICHSUP_PSY.metier {
             }
 
             strMessage = strMessage + "FINESS Juridique : ";
-            strMessage = strMessage + sFinessJ + " / ";
+            strMessage = strMessage + sFinessJ + ";";
             strMessage = strMessage + "FINESS Gographique : ";
-            strMessage = strMessage + sFinessG + Environment.NewLine;
+            strMessage = strMessage + sFinessG + ";";
 
             if (sTrimestre != "" && sAnnee != "") {
                 string[] sDate = TrPeriodeToDate(sTrimestre, sAnnee, "/");
@@ -490,7 +490,7 @@ namespace FICHSUP_PSY.metier {
             return dataGrid1;
         }
 
-        public string EcritTitre(string sNomApp, string Finess, string Trimestre, string Annee, string sVersion) {
+        public string EcritTitre(string sNomApp, string Finess, string Annee, string Trimestre, string sVersion) {
 
             string strTitle = "";
 
@@ -842,6 +842,14 @@ namespace FICHSUP_PSY.metier {
             }
         }
 
+
+        /// <summary>
+        /// Vrai si aucune valeur de la clé n'apparaît plusieurs fois dans la table.
+        /// </summary>
+        public bool bRechKeyExList(string sNomTable, string sNomKey) {
+            DataTable dt = da.doREQ_SEL_DT("SELECT " + sNomKey + " FROM " + sNomTable + " GROUP BY " + sNomKey + " HAVING COUNT(*) > 1", sNomTable);
+            return dt.Rows.Count == 0;
+        }
 
         #region EcritFichierLog
 

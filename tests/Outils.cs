@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -30,6 +31,14 @@ namespace FICHSUP_PSY.Tests
 			return sDossier;
 		}
 
+		/// <summary>
+		/// Forgets the parameters that a test saved.
+		/// </summary>
+		public static void RemetParametres()
+		{
+			Quatevia.Commun.ParametrageRepertoire.Properties.Settings.Default.Reset();
+		}
+
 		static void Copie(string sSource, string sCible)
 		{
 			Directory.CreateDirectory(sCible);
@@ -37,6 +46,100 @@ namespace FICHSUP_PSY.Tests
 				File.Copy(f, Path.Combine(sCible, Path.GetFileName(f)));
 			foreach (string d in Directory.GetDirectories(sSource))
 				Copie(d, Path.Combine(sCible, Path.GetFileName(d)));
+		}
+
+		/// <summary>
+		/// Runs a test's windows on a thread of their own, so that what they leave in its message
+		/// queue (Application.Exit's quit message) stays there; rethrows what the test threw.
+		/// </summary>
+		public static void Ecran(Action test)
+		{
+			Exception erreur = null;
+			Thread fil = new Thread(delegate ()
+			{
+				try
+				{
+					test();
+				}
+				catch (Exception e)
+				{
+					erreur = e;
+				}
+				finally
+				{
+					FermeTout();
+				}
+			});
+			fil.SetApartmentState(ApartmentState.STA);
+			fil.Start();
+			fil.Join();
+			if (erreur != null)
+				throw new Exception(erreur.Message, erreur);
+		}
+
+		/// <summary>
+		/// Starts the main window as Main does and lets it load.
+		/// </summary>
+		public static Form1 Demarre()
+		{
+			Form1 f = new Form1();
+			f.Show();
+			Attend();
+			return f;
+		}
+
+		/// <summary>
+		/// Runs ouvre, which opens a modal window of type T, and pendant on that window once it is
+		/// shown, inside its modal loop; the window is closed after pendant if still open.
+		/// </summary>
+		public static T Modale<T>(Action ouvre, Action<T> pendant) where T : Form
+		{
+			T trouvee = null;
+			Exception erreur = null;
+			System.Windows.Forms.Timer minuterie = new System.Windows.Forms.Timer();
+			minuterie.Interval = 50;
+			minuterie.Tick += delegate
+			{
+				T f = (T)Ouvertes().Find(x => x is T && x.Visible);
+				if (f == null || trouvee != null)
+					return;
+				trouvee = f;
+				minuterie.Stop();
+				try
+				{
+					pendant(f);
+				}
+				catch (Exception e)
+				{
+					erreur = e;
+				}
+				if (!f.IsDisposed)
+					f.Close();
+			};
+			minuterie.Start();
+			ouvre();
+			minuterie.Dispose();
+			if (erreur != null)
+				throw new Exception(erreur.Message, erreur);
+			Assert.NotNull(trouvee);
+			return trouvee;
+		}
+
+		/// <summary>
+		/// Raises a control's event as the user's action does, through its protected On... method.
+		/// </summary>
+		public static void Declenche(Control c, string sMethode)
+		{
+			Appelle(c, sMethode, EventArgs.Empty);
+			Attend();
+		}
+
+		/// <summary>
+		/// A value of the base, read through the program's access class.
+		/// </summary>
+		public static string Valeur(string sRequete)
+		{
+			return Convert.ToString(new QUATEVIA.API.PP.UTILS.BD.AccesBD().doREQ_SEL(sRequete));
 		}
 
 		public static object Appelle(object o, string sMethode, params object[] tArgs)
@@ -87,7 +190,8 @@ namespace FICHSUP_PSY.Tests
 	{
 		public readonly List<string> Textes = new List<string>();
 		public DialogResult Reponse;
-		private readonly Timer minuterie = new Timer();
+		public readonly List<string> Titres = new List<string>();
+		private readonly System.Windows.Forms.Timer minuterie = new System.Windows.Forms.Timer();
 
 		public Boites(DialogResult reponse)
 		{
@@ -99,8 +203,14 @@ namespace FICHSUP_PSY.Tests
 				{
 					if (f.GetType().Name != "MessageBoxForm" || !f.Visible)
 						continue;
+					Titres.Add(f.Text);
 					Textes.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
-					f.DialogResult = Reponse;
+					// The button giving the chosen answer, else the box's only one (OK).
+					Button choisi = null;
+					foreach (Control c in f.Controls)
+						if (c is Button && (choisi == null || ((Button)c).DialogResult == Reponse))
+							choisi = (Button)c;
+					choisi.PerformClick();
 				}
 			};
 			minuterie.Start();
@@ -109,7 +219,6 @@ namespace FICHSUP_PSY.Tests
 		public void Dispose()
 		{
 			minuterie.Dispose();
-			Outils.FermeTout();
 		}
 	}
 }

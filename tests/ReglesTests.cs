@@ -1,0 +1,92 @@
+using System;
+using FICHSUP_PSY.BDD;
+using FICHSUP_PSY.Format;
+using FICHSUP_PSY.metier;
+using QUATEVIA.API.PP.UTILS.BD;
+using Xunit;
+
+namespace FICHSUP_PSY.Tests
+{
+	/// <summary>
+	/// The rules that the main window's and the list's jobs rest on.
+	/// </summary>
+	public class ReglesTests
+	{
+		[Theory]
+		[InlineData("940123456")]
+		[InlineData("abc940123456")]
+		public void UnFinessEst940SuiviDeSixChiffresApresDesLettres(string sFiness)
+		{
+			Assert.True(new XmlFormatter().VerifFmtFiness(sFiness));
+		}
+
+		[Theory]
+		[InlineData("941123456")]
+		[InlineData("94012345")]
+		[InlineData("1940123456")]
+		public void UnAutreFinessEstRefuse(string sFiness)
+		{
+			Assert.Throws<FormatException>(() => new XmlFormatter().VerifFmtFiness(sFiness));
+		}
+
+		[Theory]
+		[InlineData("1", "31/03/2024")]
+		[InlineData("2", "30/06/2024")]
+		[InlineData("3", "30/09/2024")]
+		[InlineData("4", "31/12/2024")]
+		[InlineData("ET", "31/12/2024")]
+		public void LaPeriodeVaDuPremierJanvierALaFinDuTrimestre(string sTrimestre, string sFin)
+		{
+			Assert.Equal(new[] { "01/01/2024", sFin }, new CMetier(new AccesBD()).TrPeriodeToDate(sTrimestre, "2024", "/"));
+		}
+
+		[Fact]
+		public void UnePeriodeInconnueEstRefuseeEtSansSeparateurLesDatesSontCollees()
+		{
+			CMetier metier = new CMetier(new AccesBD());
+			Assert.Throws<Exception>(() => metier.TrPeriodeToDate("5", "2024"));
+			Assert.Equal(new[] { "01012024", "30062024" }, metier.TrPeriodeToDate("2", "2024"));
+		}
+
+		[Fact]
+		public void LeTitreDonneProduitVersionIdentifiantEtPeriode()
+		{
+			CMetier metier = new CMetier(new AccesBD());
+			Assert.Equal("P - Vers 2.1 - 940123456 - 01/01/2023 30/06/2023", metier.EcritTitre("P", "940123456", "2023", "2", "2.1"));
+			Assert.EndsWith("31/12/2023 (   termin )", metier.EcritTitre("P", "940123456", "2023", "ET", "2.1"));
+			Assert.Throws<NullReferenceException>(() => metier.EcritTitre("P", "", "2023", "2", "2.1"));
+			Assert.Throws<NullReferenceException>(() => metier.EcritTitre("P", "940123456", "", "2", "2.1"));
+		}
+
+		[Fact]
+		public void LesParametresDeLaListeSontEnTroisParties()
+		{
+			string[] t = new CMetier(new AccesBD()).AffParam("940654321", "940123456", "3", "2024").Split(';');
+			Assert.Equal("FINESS Juridique : 940123456", t[0]);
+			Assert.StartsWith("Du 3me trimestre de l'anne 2024 ( du : 01/01/2024 au : 30/09/2024 )", t[2]);
+		}
+
+		[Fact]
+		public void LeTrimestrePrecedentEstCalculeEtLePremierNeReprendRien()
+		{
+			string sTravail = Outils.Travail();
+			Assert.Equal("1/2024", new CMetier(new AccesBD()).CalculTrimPrec("2", "2024"));
+			new CTrtBD(new AccesBD()).AjoutTrimPrec(sTravail, "ds23190", new[] { "ds23200" }, null, "940654321", "940123456", "1", "2024", null, null);
+			Assert.Equal("0", Outils.Valeur("SELECT count(*) FROM importtmp_monsrpa"));
+		}
+
+		[Fact]
+		public void LaCleDUnEnregistrementEstUnEntierNonSigne()
+		{
+			Outils.Travail();
+			CTrtBD trt = new CTrtBD(new AccesBD());
+			Assert.Equal("A0001", trt.ChgtMAJ(null, "ds23190", "1")["CODE"]);
+			Assert.Throws<FormatException>(() => trt.ChgtMAJ(null, "ds23190", "1 OR 1=1"));
+			Assert.Throws<NullReferenceException>(() => trt.ChgtMAJ(null, "ds23190", ""));
+			Assert.Throws<Exception>(() => trt.ChgtMAJ(null, "ds23190", "99"));
+			Assert.Throws<FormatException>(() => trt.DeleteEnrInBDD(null, "ds23190", "ID", "-1"));
+			trt.DeleteEnrInBDD(null, "ds23190", "ID", "2");
+			Assert.Equal("1,3", Outils.Valeur("SELECT group_concat(ID) FROM ds23190"));
+		}
+	}
+}

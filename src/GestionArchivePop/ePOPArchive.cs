@@ -33,6 +33,14 @@ namespace GestionArchivePop
 		public string ArchiveFilePath;
 		public string RepertoireTemporaire;
 
+		/// <summary>
+		/// Le nom du fichier, que son chemin soit écrit avec des / ou des \.
+		/// </summary>
+		private static string NomFichier(string sChemin)
+		{
+			return sChemin.Substring(sChemin.LastIndexOfAny(new char[] { '/', '\\' }) + 1);
+		}
+
 		public void ajoutFichier(string sFichier)
 		{
 			if (!File.Exists(sFichier))
@@ -66,7 +74,7 @@ namespace GestionArchivePop
 				foreach (string sFichier in m_lFichiers)
 				{
 					xw.WriteStartElement("Fichier");
-					xw.WriteAttributeString("Nom", Path.GetFileName(sFichier));
+					xw.WriteAttributeString("Nom", NomFichier(sFichier));
 					xw.WriteAttributeString("Taille", new FileInfo(sFichier).Length.ToString());
 					xw.WriteAttributeString("Empreinte", UtilPOP.ControlIntegrite.CalculVersion(new string[] { sFichier }));
 					xw.WriteEndElement();
@@ -83,7 +91,7 @@ namespace GestionArchivePop
 			{
 				zip.CreateEntryFromFile(sDescription, DESCRIPTION);
 				foreach (string sFichier in m_lFichiers)
-					zip.CreateEntryFromFile(sFichier, Path.GetFileName(sFichier));
+					zip.CreateEntryFromFile(sFichier, NomFichier(sFichier));
 			}
 		}
 

@@ -46,6 +46,12 @@ namespace Quatevia.ePOP3
 			nom = sNom;
 		}
 
+		// The file's name, whether its path is written with / or with \.
+		private static string NomFichier(string sChemin)
+		{
+			return sChemin.Substring(sChemin.LastIndexOfAny(new char[] { '/', '\\' }) + 1);
+		}
+
 		public void AddFile(string sFichier)
 		{
 			if (!File.Exists(sFichier))
@@ -75,7 +81,7 @@ namespace Quatevia.ePOP3
 			if (fichiers.Count == 0)
 				throw new InvalidOperationException("Le panier est vide.");
 			Directory.CreateDirectory(sDossier);
-			string sBase = nom != "" ? nom : Path.GetFileNameWithoutExtension((string)fichiers[0]);
+			string sBase = nom != "" ? nom : Path.GetFileNameWithoutExtension(NomFichier((string)fichiers[0]));
 			string sPaquet = Path.Combine(sDossier, sBase + ".epop");
 			if (File.Exists(sPaquet))
 				File.Delete(sPaquet);
@@ -87,11 +93,11 @@ namespace Quatevia.ePOP3
 					xw.WriteAttributeString("Signature", epopSigning ?? "");
 					xw.WriteAttributeString("Utilisateur", sUtilisateur);
 					foreach (string sFichier in fichiers)
-						xw.WriteElementString("Fichier", Path.GetFileName(sFichier));
+						xw.WriteElementString("Fichier", NomFichier(sFichier));
 					xw.WriteEndElement();
 				}
 				foreach (string sFichier in fichiers)
-					zip.CreateEntryFromFile(sFichier, Path.GetFileName(sFichier));
+					zip.CreateEntryFromFile(sFichier, NomFichier(sFichier));
 			}
 			return sPaquet;
 		}

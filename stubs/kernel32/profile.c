@@ -9,14 +9,17 @@
 
 #define LIGNE 4096
 
-/* Copies the line without its ending and outer blanks into out. */
+/* Copies the line without its ending and outer blanks into out (which may be the line). */
 static void rogner(const char *ligne, char *out)
 {
 	size_t n;
 	while (*ligne == ' ' || *ligne == '\t')
 		ligne++;
-	snprintf(out, LIGNE, "%s", ligne);
-	n = strlen(out);
+	n = strlen(ligne);
+	if (n >= LIGNE)
+		n = LIGNE - 1;
+	memmove(out, ligne, n);
+	out[n] = '\0';
 	while (n > 0 && strchr(" \t\r\n", out[n - 1]))
 		out[--n] = '\0';
 }

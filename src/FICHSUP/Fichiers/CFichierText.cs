@@ -41,6 +41,14 @@ namespace FICHSUP.Fichiers
 		}
 
 		/// <summary>
+		/// constructeur sur le fichier sNom du répertoire sChemin
+		/// </summary>
+		public CFichierText(string sNom, string sChemin):base(sNom,LstTypeFic.Texte,sChemin)
+		{
+			fluxLecture=null;
+		}
+
+		/// <summary>
 		/// ouverture fichier texte
 		/// </summary>		 
 		public override void Open()

@@ -393,9 +393,7 @@ namespace FICHSUP.Fichiers
                                     if ((System.Convert.ToInt32(cXmlFileTab[j - j_aux - i_aux].Index)) ==
                                          (System.Convert.ToInt32(cXmlFileTab[j - j_aux].Index) - 1))
                                     {
-                                        // Uses the inherited Name, which is the empty string on
-                                        // these instances, not NomElem.
-                                        cXmlFileTab[j - j_aux].Conteneur = (cXmlFileTab[j - j_aux - i_aux].Name);
+                                        cXmlFileTab[j - j_aux].Conteneur = (cXmlFileTab[j - j_aux - i_aux].NomElem);
 
                                         if (cXmlFileTab[j - j_aux].Type == null)
                                         {

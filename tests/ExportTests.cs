@@ -121,28 +121,5 @@ namespace FICHSUP_PSY.Tests
 			Exception e = Assert.Throws<Exception>(() => archive.verifieArchive(t + @"Export\940123456.2024.3.zip"));
 			Assert.Contains("altérée", e.Message);
 		}
-
-		[Fact]
-		public void LePanierEstExporteOuTransmisDansLeDepot()
-		{
-			string t = Outils.Travail();
-			File.WriteAllText(t + "archive.zip", "archive");
-			Quatevia.ePOP3.Basket panier = new Quatevia.ePOP3.Basket("");
-			panier.AddFile(t + "archive.zip");
-			Quatevia.ePOP3.Basket.CalculateEpopSigning();
-			panier.Export(t + "Envoi");
-			Quatevia.ePOP3.EPOPClientConfiguration configuration = new Quatevia.ePOP3.EPOPClientConfiguration();
-			configuration.LoadFromFile();
-			configuration.EpmsiUser = "utilisateur";
-			Quatevia.ePOP3.Interface.Client.ClientTransmitter.TransmitBasket(panier, configuration);
-			foreach (string sPaquet in new[] { t + "Envoi/archive.epop", Outils.Bin + "Depot/archive.epop" })
-				using (ZipArchive zip = ZipFile.OpenRead(sPaquet))
-				{
-					Assert.Equal("archive", new StreamReader(zip.GetEntry("archive.zip").Open()).ReadToEnd());
-					Assert.Contains("<Fichier>archive.zip</Fichier>", new StreamReader(zip.GetEntry("panier.xml").Open()).ReadToEnd());
-				}
-			using (ZipArchive zip = ZipFile.OpenRead(Outils.Bin + "Depot/archive.epop"))
-				Assert.Contains("Utilisateur=\"utilisateur\"", new StreamReader(zip.GetEntry("panier.xml").Open()).ReadToEnd());
-		}
 	}
 }

@@ -25,7 +25,7 @@ namespace FICHSUP_PSY.Tests
 		public static string Travail()
 		{
 			string sDossier = Path.Combine(Path.GetTempPath(), "fichsup-" + Guid.NewGuid().ToString("N")) + "/";
-			Copie(Bin + "Travail", sDossier);
+			Quatevia.Commun.ParametrageRepertoire.ParamRepertoire.CopierVersRepertoire(Bin + "Travail", sDossier);
 			Quatevia.Commun.ParametrageRepertoire.Properties.Settings.Default.RepertoireTravail = sDossier;
 			new QUATEVIA.API.PP.UTILS.BD.AccesBD();
 			return sDossier;
@@ -37,15 +37,6 @@ namespace FICHSUP_PSY.Tests
 		public static void RemetParametres()
 		{
 			Quatevia.Commun.ParametrageRepertoire.Properties.Settings.Default.Reset();
-		}
-
-		static void Copie(string sSource, string sCible)
-		{
-			Directory.CreateDirectory(sCible);
-			foreach (string f in Directory.GetFiles(sSource))
-				File.Copy(f, Path.Combine(sCible, Path.GetFileName(f)));
-			foreach (string d in Directory.GetDirectories(sSource))
-				Copie(d, Path.Combine(sCible, Path.GetFileName(d)));
 		}
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -128,51 +127,91 @@ namespace FICHSUP_PSY.Tests
 		[Fact]
 		public void LesParametresSontMontresPuisEnregistres()
 		{
-			string sTravail = Outils.Travail();
+			// Two starts of a new install, the second reading what the first saved.
+			string sInstallation = "FICHSUP-PSY-" + Guid.NewGuid().ToString("N");
 			string sNouveau = Path.Combine(Path.GetTempPath(), "fichsup-" + Guid.NewGuid().ToString("N")) + "/";
-			Outils.Ecran(delegate
-			{
-				using (Boites boites = new Boites(DialogResult.OK))
-				{
-					Form1 f = Outils.Demarre();
-					Outils.Ouvertes().Find(x => x is Interface_graphique.FrmParam).Close();
-					Outils.Champ<MenuItem>(f, "mnuParam").PerformClick();
-					Outils.Attend();
-					Form param = Outils.Ouvertes().Find(x => x is Interface_graphique.FrmParam);
-					TextBox travail = Outils.Champ<TextBox>(param, "tbTravail");
-					Assert.Equal(sTravail, travail.Text);
-					Assert.True(Outils.Champ<CheckBox>(param, "chkAfficheParam").Checked);
-					travail.Text = sNouveau;
-					Outils.Champ<TextBox>(param, "tbSauvegarde").Text = sNouveau + "Sauvegarde/";
-					Outils.Champ<CheckBox>(param, "chkAfficheParam").Checked = false;
-					Outils.Champ<Button>(param, "btnValider").PerformClick();
-					Outils.Attend();
-					Assert.Empty(boites.Textes);
-				}
-			});
-			Quatevia.Commun.ParametrageRepertoire.Properties.Settings.Default.Reload();
-			Assert.Equal(sNouveau, Quatevia.Commun.ParametrageRepertoire.Properties.Settings.Default.RepertoireTravail);
-			Assert.Equal(sNouveau + "Sauvegarde/", Quatevia.Commun.ParametrageRepertoire.Properties.Settings.Default.RepertoireSauvegarde);
+			AppDomain premier = Lance(sInstallation, sNouveau);
+			Assert.Null(premier.GetData("erreur"));
+			Assert.Equal(true, premier.GetData("param"));
+			Assert.Equal(System.Configuration.ConfigurationManager.AppSettings["RepertoireTravail"], premier.GetData("tbTravail"));
+			Assert.Equal(true, premier.GetData("chkAfficheParam"));
+			Assert.Equal("", premier.GetData("boites"));
 			Assert.True(File.Exists(sNouveau + "Ref/Types.xml"));
-			Assert.Equal(false, AfficheParam());
-			Outils.Ecran(delegate
-			{
-				using (Boites boites = new Boites(DialogResult.OK))
-				{
-					Outils.Demarre();
-					Assert.Empty(boites.Textes);
-					Assert.DoesNotContain(Outils.Ouvertes(), x => x is Interface_graphique.FrmParam);
-				}
-			});
-			Outils.RemetParametres();
+			AppDomain second = Lance(sInstallation, null);
+			Assert.Null(second.GetData("erreur"));
+			Assert.Equal(false, second.GetData("param"));
+			Assert.Equal(sNouveau, second.GetData("_PathWorkApp"));
+			Assert.Equal(sNouveau + "Sauvegarde/", second.GetData("_RepertoireFinalArchive"));
+			Assert.Equal("", second.GetData("boites"));
 		}
 
-		static object AfficheParam()
+		/// <summary>
+		/// Starts the program as a new process does: in an application domain of its own whose entry
+		/// is FICHSUP-PSY.exe, so that its settings are read from its configuration and from the
+		/// user's file of that entry and domain name, and saved there. Pilote answers it.
+		/// </summary>
+		static AppDomain Lance(string sInstallation, string sNouveau)
 		{
-			PropertyInfo defaut = typeof(Form1).Assembly.GetType("FICHSUP_PSY.Properties.Settings").GetProperty("Default");
-			object parametres = defaut.GetValue(null);
-			parametres.GetType().GetMethod("Reload").Invoke(parametres, null);
-			return parametres.GetType().GetProperty("AfficheParam").GetValue(parametres);
+			AppDomainSetup installation = new AppDomainSetup();
+			installation.ApplicationBase = Outils.Bin;
+			installation.ConfigurationFile = Outils.Bin + "FICHSUP-PSY.exe.config";
+			AppDomain domaine = AppDomain.CreateDomain(sInstallation, null, installation);
+			domaine.SetData("nouveau", sNouveau);
+			Outils.Ecran(delegate
+			{
+				domaine.DoCallBack(Pilote);
+				domaine.ExecuteAssembly(Outils.Bin + "FICHSUP-PSY.exe");
+			});
+			return domaine;
+		}
+
+		/// <summary>
+		/// Once the started program has loaded, keeps in its domain's data whether the Parameters
+		/// window opened, the folders it loaded from and the message boxes; given a new folder
+		/// ("nouveau"), opens the Parameters window from the menu, keeps what it shows, and validates
+		/// the new work and backup folders without the window at start. Then quits the program.
+		/// </summary>
+		static void Pilote()
+		{
+			AppDomain domaine = AppDomain.CurrentDomain;
+			Boites boites = new Boites(DialogResult.OK);
+			bool bFait = false;
+			Application.Idle += delegate
+			{
+				if (bFait)
+					return;
+				bFait = true;
+				try
+				{
+					Form1 f = (Form1)Outils.Ouvertes().Find(x => x is Form1);
+					Form param = Outils.Ouvertes().Find(x => x is Interface_graphique.FrmParam);
+					domaine.SetData("param", param != null);
+					domaine.SetData("_PathWorkApp", Outils.Champ<string>(f, "_PathWorkApp"));
+					domaine.SetData("_RepertoireFinalArchive", Outils.Champ<string>(f, "_RepertoireFinalArchive"));
+					string sNouveau = (string)domaine.GetData("nouveau");
+					if (sNouveau != null)
+					{
+						param.Close();
+						Outils.Champ<MenuItem>(f, "mnuParam").PerformClick();
+						Outils.Attend();
+						param = Outils.Ouvertes().Find(x => x is Interface_graphique.FrmParam);
+						TextBox travail = Outils.Champ<TextBox>(param, "tbTravail");
+						domaine.SetData("tbTravail", travail.Text);
+						domaine.SetData("chkAfficheParam", Outils.Champ<CheckBox>(param, "chkAfficheParam").Checked);
+						travail.Text = sNouveau;
+						Outils.Champ<TextBox>(param, "tbSauvegarde").Text = sNouveau + "Sauvegarde/";
+						Outils.Champ<CheckBox>(param, "chkAfficheParam").Checked = false;
+						Outils.Champ<Button>(param, "btnValider").PerformClick();
+						Outils.Attend();
+					}
+				}
+				catch (Exception e)
+				{
+					domaine.SetData("erreur", e.ToString());
+				}
+				domaine.SetData("boites", string.Join("|", boites.Textes));
+				Application.Exit();
+			};
 		}
 
 		[Fact]

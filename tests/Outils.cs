@@ -32,14 +32,6 @@ namespace FICHSUP_PSY.Tests
 		}
 
 		/// <summary>
-		/// Forgets the parameters that a test saved.
-		/// </summary>
-		public static void RemetParametres()
-		{
-			Quatevia.Commun.ParametrageRepertoire.Properties.Settings.Default.Reset();
-		}
-
-		/// <summary>
 		/// Runs a test's windows on a thread of their own, so that what they leave in its message
 		/// queue (Application.Exit's quit message) stays there; rethrows what the test threw.
 		/// </summary>

@@ -3,7 +3,7 @@ namespace Quatevia.Commun.ParametrageRepertoire.Properties {
     
     /// <summary>
     /// The user's folders: the work folder (references, formats, base) and the backup folder of the
-    /// archives sent. Their shipped values are in the executable's configuration.
+    /// archives sent. Their values at install are in the executable's appSettings.
     /// </summary>
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "9.0.0.0")]
@@ -18,19 +18,16 @@ namespace Quatevia.Commun.ParametrageRepertoire.Properties {
         }
         
         /// <summary>
-        /// Mono's settings provider hands back the attribute's default instead of the value of
-        /// the executable's configuration (userSettings) while no user value is saved: that value
-        /// is taken here.
+        /// While no user value is saved, the folders of a fresh install are taken from the
+        /// executable's configuration (appSettings, set by the build): under Mono, values kept in
+        /// its userSettings are neither read nor replaced by what Save() writes.
         /// </summary>
         protected override void OnSettingsLoaded(object sender, global::System.Configuration.SettingsLoadedEventArgs e) {
             base.OnSettingsLoaded(sender, e);
-            global::System.Configuration.ClientSettingsSection section = global::System.Configuration.ConfigurationManager.GetSection("userSettings/" + this.GetType().FullName) as global::System.Configuration.ClientSettingsSection;
-            if (section == null) {
-                return;
-            }
-            foreach (global::System.Configuration.SettingElement element in section.Settings) {
-                if (((string)(this[element.Name])) == ((string)(this.Properties[element.Name].DefaultValue))) {
-                    this[element.Name] = element.Value.ValueXml.InnerText;
+            foreach (global::System.Configuration.SettingsProperty property in this.Properties) {
+                string sInstallation = global::System.Configuration.ConfigurationManager.AppSettings[property.Name];
+                if ((sInstallation != null) && (((string)(this[property.Name])) == ((string)(property.DefaultValue)))) {
+                    this[property.Name] = sInstallation;
                 }
             }
         }

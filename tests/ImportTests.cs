@@ -91,7 +91,11 @@ namespace FICHSUP_PSY.Tests
 			Assert.Equal(new[] { "[a_importer.txt]", "ColNameHeader = False ", "Format = fixed", "CharacterSet = ANSI", "Col1=Type Text", "Col1=NUMSEQ Integer Width 8" }, new ArraySegment<string>(tSchema, 0, 6));
 			Assert.Equal("Col28=Adasuisisocalesn Integer Width 3", tSchema[32]);
 			Assert.Equal(File.ReadAllText(sFichier), File.ReadAllText(t + "Import/Wks/a_importer.txt"));
-			Assert.Equal("0", Outils.Valeur("SELECT count(*) FROM ds22338FICHSUP"));
+			Assert.Equal("1", Outils.Valeur("SELECT count(*) FROM ds22338FICHSUP"));
+			// A text format file: one "name;…;width;type" line per field.
+			File.WriteAllLines(t + "Format/FichSup.txt", new[] { "NUMSEQ;x;8;Integer", "FILLER;x;1" });
+			Assert.Throws<Exception>(() => new CTrtBD(new AccesBD()).ImportFicBDD(t, new[] { "ds22338FICHSUP" }, new[] { sFichier }, new[] { t + @"Format\FichSup.txt" }, new[] { FORMAT }, null));
+			Assert.Equal(new[] { "Col1=NUMSEQ Integer Width 8", "Col2=FILLER Char Width 1" }, new ArraySegment<string>(File.ReadAllLines(t + "Import/Wks/Schema.ini"), 5, 2));
 		}
 
 		/// <summary>
@@ -124,11 +128,14 @@ namespace FICHSUP_PSY.Tests
 		public void LesSejoursDUnContexteSontAgreges()
 		{
 			string t = Outils.Travail();
-			Sejours(new object[] { 1, 20240110, 20240120, 10, 7 }, new object[] { 1, 20240201, 20240215, 5, 8 }, new object[] { 2, 20240301, 20240302, 1, 7 });
+			Sejours(new object[] { 1, 20240110, 20240120, 10, 7 }, new object[] { 1, 20240201, 20240215, 5, 8 }, new object[] { 2, 20240301, 20240302, 1, 7 }, new object[] { 2, 20240302, 20240302, 0, 6 });
+			new AccesBD().doREQ_ACT("INSERT INTO ds22338FICHSUP (NUMSEQ, Nrpfiness, Nrpannée, Constanteent, NUM_CONTEXTE, Mvtentréefictiveymd, Mvtsortiedateymd, Durées, Mvtsortemode) VALUES (9, '940654321', 2024, 'C01', 1, 20240105, 20240215, 3, 5)");
 			new CTrtBD(new AccesBD()).AgregRPA(t, "ds22338FICHSUP");
-			DataTable agrege = new AccesBD().doREQ_SEL_DT("SELECT NUM_CONTEXTE, DateEntree, DateSortie, DureeTotale, Mvtsortemode, Périoddebut, Périodfin FROM RPA_AGREGE ORDER BY NUM_CONTEXTE", "RPA_AGREGE");
-			Assert.Equal(2, agrege.Rows.Count);
+			DataTable agrege = new AccesBD().doREQ_SEL_DT("SELECT NUM_CONTEXTE, DateEntree, DateSortie, DureeTotale, Mvtsortemode, Périoddebut, Périodfin FROM RPA_AGREGE ORDER BY NUM_CONTEXTE, Nrpfiness", "RPA_AGREGE");
+			Assert.Equal(3, agrege.Rows.Count);
 			Assert.Equal("1|20240110|20240215|15|8|01012024|31032024", string.Join("|", agrege.Rows[0].ItemArray));
+			Assert.Equal("1|20240105|20240215|3|5|01012024|31032024", string.Join("|", agrege.Rows[1].ItemArray));
+			Assert.Equal("2|20240301|20240302|1|7|01012024|31032024", string.Join("|", agrege.Rows[2].ItemArray));
 			Assert.Equal("", Outils.Valeur("SELECT name FROM sqlite_master WHERE name = 'TMP_SEJOURS'"));
 		}
 

@@ -13,6 +13,8 @@ namespace FICHSUP_PSY.Tests
 	public class LibrairiesTests
 	{
 		const string IMBRIQUE = "<racine><groupe id=\"1\" code=\"a\"><valeur>x</valeur></groupe></racine>";
+		// A repeated sibling (skipped) and an empty element, then an element whose container is the root.
+		const string REPETE = "<racine><liste><item>1</item><item>2</item></liste><vide/><suite>x</suite></racine>";
 
 		[Fact]
 		public void LeFichierDelimiteSortDUneRequeteEtRefuseCeQueLeCodeRefuse()
@@ -52,6 +54,8 @@ namespace FICHSUP_PSY.Tests
 			CFichierXml xml = new CFichierXml();
 			Assert.True(xml.PathFicIsXml(t + @"Ref\Periodes.xml"));
 			Assert.False(xml.PathFicIsXml(t + "texte.txt"));
+			Assert.True(new CFichierXml("Periodes.xml", t + "Ref").Reader.Read());
+			Assert.Equal(new[] { "texte.txt", "" }, xml.SplitPath("texte.txt"));
 		}
 
 		[Fact]
@@ -69,6 +73,16 @@ namespace FICHSUP_PSY.Tests
 			Assert.Equal("racine/0//element0/", Decrit(tEpop[0].Nom, tEpop[0].Index, tEpop[0].Attributs, tEpop[0].Type, tEpop[0].Conteneur));
 			Assert.Equal("groupe/1/id, code/element1/racine", Decrit(tEpop[1].Nom, tEpop[1].Index, tEpop[1].Attributs, tEpop[1].Type, tEpop[1].Conteneur));
 			Assert.Equal("valeur/2//text2/groupe", Decrit(tEpop[2].Nom, tEpop[2].Index, tEpop[2].Attributs, tEpop[2].Type, tEpop[2].Conteneur));
+			File.WriteAllText(t + "repete.xml", REPETE);
+			tFichier = new CFichierXml().DecrypteurXml(t + "repete.xml", 5);
+			Assert.Equal(new[] { "racine/0//Racine0/", "liste/1//Container1/racine", "item/2//Element2/liste", "vide/1///", "suite/1//Element1/racine" },
+				Array.ConvertAll(tFichier, x => Decrit(x.NomElem, x.Index, x.Attributs, x.Type, x.Conteneur)));
+			tEpop = new ePOP.DecryptXml().DecrypteurXml(t + "repete.xml", 5);
+			Assert.Equal(new[] { "racine/0//element0/", "liste/1//element1/racine", "item/2//text2/liste", "vide/1///", "suite/1//text1/racine" },
+				Array.ConvertAll(tEpop, x => Decrit(x.Nom, x.Index, x.Attributs, x.Type, x.Conteneur)));
+			File.WriteAllText(t + "texte.xml", "<racine>texte</racine>");
+			Assert.Equal("Element0", new CFichierXml().DecrypteurXml(t + "texte.xml", 1)[0].Type);
+			Assert.Equal("text0", new ePOP.DecryptXml().DecrypteurXml(t + "texte.xml", 1)[0].Type);
 		}
 
 		static string Decrit(string sNom, int iIndex, string sAttributs, string sType, string sConteneur)

@@ -188,10 +188,11 @@ namespace FICHSUP_PSY.Tests
 						continue;
 					Titres.Add(f.Text);
 					Textes.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f));
-					// The button giving the chosen answer, else the box's only one (OK).
+					// The button giving the chosen answer (Mono names it, and gives No the result
+					// Cancel), else the box's only one (OK).
 					Button choisi = null;
 					foreach (Control c in f.Controls)
-						if (c is Button && (choisi == null || ((Button)c).DialogResult == Reponse))
+						if (c is Button && (choisi == null || ((Button)c).DialogResult == Reponse || c.Text == Reponse.ToString()))
 							choisi = (Button)c;
 					choisi.PerformClick();
 				}

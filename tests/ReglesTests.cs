@@ -70,9 +70,48 @@ namespace FICHSUP_PSY.Tests
 		public void LeTrimestrePrecedentEstCalculeEtLePremierNeReprendRien()
 		{
 			string sTravail = Outils.Travail();
-			Assert.Equal("1/2024", new CMetier(new AccesBD()).CalculTrimPrec("2", "2024"));
+			CMetier metier = new CMetier(new AccesBD());
+			Assert.Equal("1/2024", metier.CalculTrimPrec("2", "2024"));
+			Assert.Equal("4/2023", metier.CalculTrimPrec("1", "2024"));
+			Assert.Equal("4/2023", metier.CalculTrimPrec("ET", "2024"));
 			new CTrtBD(new AccesBD()).AjoutTrimPrec(sTravail, "ds23190", new[] { "ds23200" }, null, "940654321", "940123456", "1", "2024", null, null);
 			Assert.Equal("0", Outils.Valeur("SELECT count(*) FROM importtmp_monsrpa"));
+			// Declined, the carry-over is not copied into importtmp_monsrpa.
+			Outils.Ecran(delegate
+			{
+				using (Boites boites = new Boites(System.Windows.Forms.DialogResult.No))
+				{
+					new CTrtBD(new AccesBD()).AjoutTrimPrec(sTravail, "ds23190", new[] { "ds23200" }, null, "940654321", "940123456", "2", "2024", null, null);
+					Assert.Single(boites.Textes);
+				}
+			});
+			Assert.Equal("0", Outils.Valeur("SELECT count(*) FROM importtmp_monsrpa"));
+		}
+
+		[Fact]
+		public void LesTaillesNonNumeriquesSontSauteesEtLesDatesASixChiffresSontDuSiecle()
+		{
+			CMetier metier = new CMetier(new AccesBD());
+			System.Data.DataTable format = new System.Data.DataTable();
+			format.Columns.Add("Taille");
+			format.Rows.Add("8");
+			format.Rows.Add("x");
+			format.Rows.Add("2");
+			Assert.Equal(10, metier.RecupTailleTotale(format, "Taille"));
+			Assert.True(metier.ValidDate("01012024", "31032024", "150224"));
+		}
+
+		[Fact]
+		public void LeControleDUniciteCompareLesValeursSaisies()
+		{
+			Outils.Travail();
+			AccesBD bd = new AccesBD();
+			bd.doREQ_ACT("ALTER TABLE ds23190 ADD TIC_NO INT");
+			bd.doREQ_ACT("UPDATE ds23190 SET TIC_NO = ID");
+			CMetier metier = new CMetier(bd);
+			metier.TestUnicite(null, new[] { "CODE", "REF1" }, new[] { "B0002", "H01" }, "ds23190", null, " WHERE 1 = 1", "2", null);
+			Exception e = Assert.Throws<Exception>(() => metier.TestUnicite(null, new[] { "CODE", "REF1" }, new[] { "B0002", "H01" }, "ds23190", null, " WHERE 1 = 1", "1", null));
+			Assert.StartsWith("Le contrle d'unicit de", e.Message);
 		}
 
 		[Fact]

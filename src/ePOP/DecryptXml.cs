@@ -150,9 +150,15 @@ namespace ePOP
                                         record[n].Type = "element" + record[n].Index;
                                         record[n].Conteneur = "";
                                     }
-                                    cpt++;
                                     n++;
                                 }
+                            }
+                            // Every start tag, skipped or not, deepens by one until its end tag; an
+                            // empty element <a/> has no end tag and does not deepen.
+                            xmlTextReader.MoveToElement();
+                            if (!xmlTextReader.IsEmptyElement)
+                            {
+                                cpt++;
                             }
                             break;
                         case XmlNodeType.Text:
@@ -163,7 +169,8 @@ namespace ePOP
                                 record[n - 1].Type = "text" + record[n - 1].Index;
                                 sl = 1;
                                 sk = 1;
-                                bSuite = true;
+                                // The root has no container to look for.
+                                bSuite = record[n - 1].Index > 0;
                                 while (bSuite == true)
                                 {
                                     // Looks back for the nearest earlier record one level
@@ -211,7 +218,7 @@ namespace ePOP
                                 // on the next opening tag.
                                 strlast = xmlTextReader.Name;
                                 // Depth is decremented for every end tag, including skipped ones,
-                                // keeping cpt in step with opening tags.
+                                // as it is raised for every opening tag.
                                 cpt--;
                             }
                             break;

@@ -109,6 +109,7 @@ namespace ePOP
 					}
 				}
 			}
+			Lecture.Close();
 			//retourner la listes des objects fichiers
 			return temp;
 		}

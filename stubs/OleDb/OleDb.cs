@@ -2,7 +2,8 @@
 // the members that AccesBD calls, handing the SQL to SQLite through Mono.Data.Sqlite. The base is
 // the SQLite file named by the connection string's Data Source. The SQL is passed on as it is,
 // except for the two Jet forms that SQLite lacks: SELECT ... INTO t FROM ... (made into
-// CREATE TABLE t AS SELECT ... FROM ...) and DELETE * FROM.
+// CREATE TABLE t AS SELECT ... FROM ...) and DELETE * FROM. Parameters are bound by position, to
+// the ? markers, as Jet binds them; a transaction is SQLite's.
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
@@ -37,6 +38,11 @@ namespace System.Data.OleDb
 			Sqlite.Dispose();
 		}
 
+		public OleDbTransaction BeginTransaction()
+		{
+			return new OleDbTransaction(Sqlite.BeginTransaction());
+		}
+
 		private static readonly Regex SelectInto = new Regex(@"^\s*SELECT\s+(.*?)\s+INTO\s+(\S+)\s+FROM\s+(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 		private static readonly Regex DeleteStar = new Regex(@"^\s*DELETE\s+\*\s+FROM\s+", RegexOptions.IgnoreCase);
 
@@ -49,13 +55,43 @@ namespace System.Data.OleDb
 		}
 	}
 
+	public sealed class OleDbTransaction
+	{
+		internal readonly SqliteTransaction Sqlite;
+
+		internal OleDbTransaction(SqliteTransaction transaction)
+		{
+			Sqlite = transaction;
+		}
+
+		public void Commit()
+		{
+			Sqlite.Commit();
+		}
+
+		public void Rollback()
+		{
+			Sqlite.Rollback();
+		}
+	}
+
 	public sealed class OleDbCommand : IDisposable
 	{
-		private readonly SqliteCommand commande;
+		internal readonly SqliteCommand commande;
 
 		public OleDbCommand(string commandText, OleDbConnection connection)
 		{
 			commande = new SqliteCommand(OleDbConnection.Traduit(commandText), connection.Sqlite);
+		}
+
+		public OleDbCommand(string commandText, OleDbConnection connection, OleDbTransaction transaction)
+		{
+			commande = new SqliteCommand(OleDbConnection.Traduit(commandText), connection.Sqlite, transaction.Sqlite);
+		}
+
+		public OleDbParameterCollection Parameters
+		{
+			get { return new OleDbParameterCollection(commande); }
 		}
 
 		public int CommandTimeout
@@ -80,6 +116,24 @@ namespace System.Data.OleDb
 		}
 	}
 
+	public sealed class OleDbParameterCollection
+	{
+		private readonly SqliteCommand commande;
+
+		internal OleDbParameterCollection(SqliteCommand commande)
+		{
+			this.commande = commande;
+		}
+
+		/// <summary>
+		/// Adds the value of the next ? marker: the name is not used, as with Jet.
+		/// </summary>
+		public void AddWithValue(string parameterName, object value)
+		{
+			commande.Parameters.Add(new SqliteParameter { Value = value });
+		}
+	}
+
 	public sealed class OleDbDataAdapter : IDisposable
 	{
 		private readonly OleDbConnection connexion;
@@ -88,8 +142,11 @@ namespace System.Data.OleDb
 		public OleDbDataAdapter(string selectCommandText, string selectConnectionString)
 		{
 			connexion = new OleDbConnection(selectConnectionString);
-			adaptateur = new SqliteDataAdapter(OleDbConnection.Traduit(selectCommandText), connexion.Sqlite);
+			SelectCommand = new OleDbCommand(selectCommandText, connexion);
+			adaptateur = new SqliteDataAdapter(SelectCommand.commande);
 		}
+
+		public OleDbCommand SelectCommand { get; private set; }
 
 		public int Fill(DataSet dataSet, string srcTable)
 		{

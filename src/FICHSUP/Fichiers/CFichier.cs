@@ -204,8 +204,8 @@ namespace FICHSUP.Fichiers
             cCheminFichier[0] = sCheminComplet.Substring(sCheminComplet.LastIndexOf(@"\") + 1,
                 sCheminComplet.Length - sCheminComplet.LastIndexOf(@"\") - 1);
 
-            //Retourne le 2ème sous-tableau avec le repertoire du fichier
-            cCheminFichier[1] = sCheminComplet.Substring(0, sCheminComplet.LastIndexOf(@"\"));
+            //Retourne le 2ème sous-tableau avec le repertoire du fichier (vide pour un nom seul)
+            cCheminFichier[1] = sCheminComplet.Substring(0, Math.Max(0, sCheminComplet.LastIndexOf(@"\")));
 
             return cCheminFichier;
         }

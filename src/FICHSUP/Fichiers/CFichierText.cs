@@ -272,7 +272,8 @@ namespace FICHSUP.Fichiers
 					else
 					{
 						// Any column type other than String or Int32 (decimal, DateTime, ...)
-						// stops the export, and fs is left open.
+						// stops the export, and fs is closed.
+						fs.Close();
 						throw new Exception("Type non reconnu");
 					}
 					
@@ -300,19 +301,24 @@ namespace FICHSUP.Fichiers
 			string mois;
 			string sLig ;
 			sLig="" ;
-			while ((mois = fsRead.ReadLine()) != null)
+			try
 			{
-					// Characters 16 and 17 of each line are replaced by a 6-character value, so
-					// every line grows by 4. A line shorter than 18 characters makes Substring
-					// throw, and both streams are left open.
-					sLig = mois.Substring(0, 16) + "200510" + mois.Substring(18,(mois.Length - 18));
-					fsWrite.WriteLine( sLig );
+				while ((mois = fsRead.ReadLine()) != null)
+				{
+						// Characters 16 and 17 of each line are replaced by a 6-character value, so
+						// every line grows by 4. A line shorter than 18 characters makes Substring
+						// throw.
+						sLig = mois.Substring(0, 16) + "200510" + mois.Substring(18,(mois.Length - 18));
+						fsWrite.WriteLine( sLig );
+				}
 			}
+			finally
+			{
+				// Both files are closed, whether the loop completes or throws.
+				fsRead.Close();
 			
-			// Both files are closed only after the loop completes normally.
-			fsRead.Close();
-			
-			fsWrite.Close();
+				fsWrite.Close();
+			}
 
 
 		}

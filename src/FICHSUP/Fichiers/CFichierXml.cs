@@ -15,8 +15,7 @@ namespace FICHSUP.Fichiers
     {
         #region Membre XmlTextReader
         /// <summary>
-        /// Each open replaces this reader without closing the previous one, so Fermer must be
-        /// called before reopening.
+        /// Each open closes the previous reader and replaces it.
         /// </summary>
         private XmlTextReader fichierXmlReader;
         #endregion
@@ -89,10 +88,11 @@ namespace FICHSUP.Fichiers
         {
             get
             {
-                // FicIsXml reads the first node and then closes this same reader, so every read of
-                // Reader leaves it closed.
+                // FicIsXml reads the first node and then closes this same reader, so the file is
+                // opened again for the caller.
                 if (FicIsXml(fichierXmlReader))
                 {
+                    Open();
                     return fichierXmlReader;
                 }
                 else
@@ -153,6 +153,7 @@ namespace FICHSUP.Fichiers
             //Si le fichier existe dans le repertoire
             if (Exist(FullPath))
             {
+                Fermer();
                 //Ouverture de fichier XML en mode lecture 
                 fichierXmlReader = new XmlTextReader(FullPath);
                 fichierXmlReader.XmlResolver = null;
@@ -366,9 +367,15 @@ namespace FICHSUP.Fichiers
                                         cXmlFileTab[j].Conteneur = "";
                                     }
 
-                                    Int_inc++;
                                     j++;
                                 }
+                            }
+                            // Every start tag, skipped or not, deepens by one until its end tag; an
+                            // empty element <a/> has no end tag and does not deepen.
+                            xr.MoveToElement();
+                            if (!xr.IsEmptyElement)
+                            {
+                                Int_inc++;
                             }
                             break;
                         case XmlNodeType.Text: //text value XML file arrow
@@ -382,7 +389,8 @@ namespace FICHSUP.Fichiers
                                 int i_aux = 1;
                                 int j_aux = 1;
 
-                                bool go_on = true;
+                                // The root has no container to look for.
+                                bool go_on = cXmlFileTab[j - 1].Index > 0;
 
                                 // Walks back to the nearest earlier entry one level shallower,
                                 // sets it as the container, then repeats upward until an ancestor
@@ -433,8 +441,6 @@ namespace FICHSUP.Fichiers
 
                                 Str_LastBal = xr.Name;
 
-                                // Empty elements written as <a/> produce no EndElement, so their
-                                // depth step is never undone.
                                 Int_inc--;
                             }
                             break;

@@ -503,10 +503,22 @@ namespace FICHSUP_PSY.BDD
 
                     FileStream fo = new FileStream(sNomFic, FileMode.Open);
                     StreamReader sr = new StreamReader(fo, Encoding.Default);
-                    FileStream foFmt = new FileStream(sFicFmt, FileMode.Open);
-                    StreamReader srFmt = new StreamReader(foFmt, Encoding.Default);
-                    // append is false, so each call replaces the whole Schema.ini.
-                    StreamWriter sw = new StreamWriter(sIni, false, Encoding.Default);
+                    FileStream foFmt = null;
+                    StreamReader srFmt;
+                    StreamWriter sw;
+                    try
+                    {
+                        foFmt = new FileStream(sFicFmt, FileMode.Open);
+                        srFmt = new StreamReader(foFmt, Encoding.Default);
+                        // append is false, so each call replaces the whole Schema.ini.
+                        sw = new StreamWriter(sIni, false, Encoding.Default);
+                    }
+                    catch
+                    {
+                        sr.Close();
+                        if (foFmt != null) foFmt.Close();
+                        throw;
+                    }
 
                     try
                     {
@@ -607,13 +619,22 @@ namespace FICHSUP_PSY.BDD
                     FileStream fo = new FileStream(sNomFic, FileMode.Open);
                     StreamReader sr = new StreamReader(fo, Encoding.Default);
                     XmlFormatter oCFmt = new XmlFormatter();
+                    DataTable oTFmt;
+                    StreamWriter sw;
+                    try
+                    {
+                        // The format table must have Nom, Type and Width columns. Rows are written in
+                        // table order as Col1, Col2, and so on.
+                        oTFmt = oCFmt.ReadXmlToDatatable(sFicFmtXml, sNomTable);
 
-                    // The format table must have Nom, Type and Width columns. Rows are written in
-                    // table order as Col1, Col2, and so on.
-                    DataTable oTFmt = oCFmt.ReadXmlToDatatable(sFicFmtXml, sNomTable);
-
-                    //Creation du fichier de schema
-                    StreamWriter sw = new StreamWriter(sIni, false, Encoding.Default);
+                        //Creation du fichier de schema
+                        sw = new StreamWriter(sIni, false, Encoding.Default);
+                    }
+                    catch
+                    {
+                        sr.Close();
+                        throw;
+                    }
 
                     try
                     {
@@ -823,10 +844,11 @@ namespace FICHSUP_PSY.BDD
                         OnUBicLgs(sNomLog, sNomTableDest, oDtNewChmp);
 
                         // Opens the log with its associated program and blocks until that program
-                        // closes. Processing resumes only after that.
+                        // closes. Processing resumes only after that; a program already running
+                        // that shows it starts no process, and there is nothing to wait for.
                         System.Diagnostics.Process p = System.Diagnostics.Process.Start(sNomLog);
 
-                        p.WaitForExit();
+                        if (p != null) p.WaitForExit();
                     }
 
                     // -----------------  Recherche des enregistrements déjà présents dans la table destination
@@ -1092,11 +1114,14 @@ namespace FICHSUP_PSY.BDD
                 throw new Exception("Erreur lors de l'agrégation des séjours.");
             }
 
-            //----Mode de sortie du dernier sejour
-            sReq = "SELECT TMP_SEJOURS.NUM_CONTEXTE, TMP_SEJOURS.Mvtsortemode" +
+            //----Mode de sortie du dernier sejour (un seul par contexte, le plus grand si deux sejours
+            //----finissent le meme jour)
+            sReq = "SELECT TMP_SEJOURS.Nrpannée, TMP_SEJOURS.Nrpfiness, TMP_SEJOURS.Constanteent, TMP_SEJOURS.NUM_CONTEXTE, Max(TMP_SEJOURS.Mvtsortemode) AS Mvtsortemode" +
                 " INTO TMP_SORTIES FROM TMP_SEJOURS INNER JOIN TMP_ENTREES" +
-                " ON TMP_SEJOURS.NUM_CONTEXTE = TMP_ENTREES.NUM_CONTEXTE" +
-                " AND TMP_SEJOURS.Mvtsortiedateymd = TMP_ENTREES.DateSortie";
+                " ON TMP_SEJOURS.Nrpannée = TMP_ENTREES.Nrpannée AND TMP_SEJOURS.Nrpfiness = TMP_ENTREES.Nrpfiness" +
+                " AND TMP_SEJOURS.Constanteent = TMP_ENTREES.Constanteent AND TMP_SEJOURS.NUM_CONTEXTE = TMP_ENTREES.NUM_CONTEXTE" +
+                " AND TMP_SEJOURS.Mvtsortiedateymd = TMP_ENTREES.DateSortie" +
+                " GROUP BY TMP_SEJOURS.Nrpannée, TMP_SEJOURS.Nrpfiness, TMP_SEJOURS.Constanteent, TMP_SEJOURS.NUM_CONTEXTE";
 
             if (!this.oAcBD.doREQ_ACT(sReq))
             {
@@ -1107,7 +1132,8 @@ namespace FICHSUP_PSY.BDD
             sReq = "SELECT TMP_ENTREES.*, TMP_SORTIES.Mvtsortemode, '" + tDate[0] +
                 "' AS Périoddebut, '" + tDate[1] +
                 "' AS Périodfin INTO RPA_AGREGE FROM TMP_ENTREES LEFT JOIN TMP_SORTIES" +
-                " ON TMP_ENTREES.NUM_CONTEXTE = TMP_SORTIES.NUM_CONTEXTE";
+                " ON TMP_ENTREES.Nrpannée = TMP_SORTIES.Nrpannée AND TMP_ENTREES.Nrpfiness = TMP_SORTIES.Nrpfiness" +
+                " AND TMP_ENTREES.Constanteent = TMP_SORTIES.Constanteent AND TMP_ENTREES.NUM_CONTEXTE = TMP_SORTIES.NUM_CONTEXTE";
 
             if (!this.oAcBD.doREQ_ACT(sReq))
             {
@@ -1220,9 +1246,8 @@ namespace FICHSUP_PSY.BDD
 
             if ( System.Convert.ToInt64( oTable.Rows[0][0].ToString()) > 0)
             {
-                // With only a message, Show displays an OK button alone. Closing it returns OK, so
-                // the insert always runs once there are rows.
-                if (MessageBox.Show("Le résultat du calcul du compte des éléments restant apres traitement des périodes précédentes est :\r---><value>\rConfirmez vous l'ajout des éléments restants dans la base ?") == DialogResult.OK)
+                // The copy runs only when the user answers Yes.
+                if (MessageBox.Show("Le résultat du calcul du compte des éléments restant apres traitement des périodes précédentes est :\r---><value>\rConfirmez vous l'ajout des éléments restants dans la base ?", "", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
                 {
                     // Ajoute les trimestres antérieurs dans importtmp_monsrpa
 
@@ -1285,7 +1310,7 @@ namespace FICHSUP_PSY.BDD
 
                     // Si le sTrimestre demandé est le premier trimestre
 
-                    if (sTrimestre == "T1" || sTrimestre == "1T")
+                    if (sTrimestre == "1")
                     {
                         return;
                     }
@@ -1346,10 +1371,9 @@ namespace FICHSUP_PSY.BDD
                         sReq_ = "select top 3 PérEiCle, PérhaCréeymd, Persocialedateymd from tmp2 where PérEiCle ='" + EchappeValeur(sValkey) + "' order by PérhaCréeymd desc";
 
                         DataTable oTableQry = this.oAcBD.doREQ_SEL_DT(sReq_, "tmp2");
-                        // Updates run from the most recent to the oldest, so the last row read
-                        // wins. For example, with three rows, all rows of the key end up with the
-                        // third most recent dates.
-                        for (int j = 0; j < 3; j++)
+                        // Updates run from the oldest to the most recent, so the last row read,
+                        // the most recent, wins: all rows of the key end up with its dates.
+                        for (int j = 2; j >= 0; j--)
                         {
                             if (oTableQry.Rows.Count > j)
                             {

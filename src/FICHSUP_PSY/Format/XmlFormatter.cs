@@ -259,10 +259,22 @@ namespace FICHSUP_PSY.Format
 			FileStream fs = new FileStream(sNomFic,FileMode.Open);
 			StreamReader sr = new StreamReader(fs,System.Text.Encoding.Default);
 
-			FileStream fd = new FileStream(sFicFmt,FileMode.Open);
-			StreamReader sd = new StreamReader(fd,System.Text.Encoding.Default);
+			FileStream fd = null;
+			StreamReader sd;
+			StreamWriter sw;
+			try
+			{
+				fd = new FileStream(sFicFmt,FileMode.Open);
+				sd = new StreamReader(fd,System.Text.Encoding.Default);
 
-			StreamWriter sw = new StreamWriter(sPathFmt,false,System.Text.Encoding.Default);
+				sw = new StreamWriter(sPathFmt,false,System.Text.Encoding.Default);
+			}
+			catch
+			{
+				sr.Close();
+				if (fd != null) fd.Close();
+				throw;
+			}
 
 			try
 			{
@@ -439,7 +451,8 @@ namespace FICHSUP_PSY.Format
 
 			catch(Exception e)
 			{
-				// If an exception occurs, the writer opened for the current file is not closed.
+				// The writer opened for the current file is closed before the error is reported.
+				if (sw != null) sw.Close();
 				throw new System.Exception("Creation format KO : "+ e.Message);
 			}
 
@@ -552,10 +565,20 @@ namespace FICHSUP_PSY.Format
 			string sType;
 
 			//Recup des données XML avec déclaration de tableau contenant le fichier xml
-			DataTable dtTypeCol=ReadXmlToDatatable(sNomRef,sNomTable);
+			DataTable dtTypeCol;
+			try
+			{
+				dtTypeCol=ReadXmlToDatatable(sNomRef,sNomTable);
+			}
+			catch
+			{
+				sr.Close();
+				throw;
+			}
  
 			if(dtTypeCol==null)
 			{
+				sr.Close();
 				throw new System.NullReferenceException("Aucune donnée contenue dans table mémoire "+sNomRef);
 			}
 
@@ -676,17 +699,22 @@ namespace FICHSUP_PSY.Format
 				settings.XmlResolver = null;
 				XmlReader xr = XmlReader.Create(sr, settings);
 			
-				Dtset.ReadXml(xr);
-				xr.Close();
-				sr.Close();
+				try
+				{
+					Dtset.ReadXml(xr);
+				}
+				finally
+				{
+					xr.Close();
+					sr.Close();
+				}
 			
 				return Dtset;
 			}
 			
 			catch (Exception e)
 			{
-				// Only the message is kept: the exception type and stack trace are lost. A reader
-				// already opened is not closed.
+				// Only the message is kept: the exception type and stack trace are lost.
 				throw new System.Exception(e.Message);
 			}
 
@@ -707,9 +735,15 @@ namespace FICHSUP_PSY.Format
 				settings.XmlResolver = null;
 				XmlReader xr = XmlReader.Create(sr, settings);
 			
-				Dtset.ReadXml(xr);
-				xr.Close();
-				sr.Close();
+				try
+				{
+					Dtset.ReadXml(xr);
+				}
+				finally
+				{
+					xr.Close();
+					sr.Close();
+				}
 			
 				return Dtset;
 			}

@@ -27,8 +27,8 @@ namespace FICHSUP_PSY.metier {
             try {
                 Convert.ToInt64(Valeur);
                 return true;
-            } catch (Exception e) {
-                throw new Exception("Valeur " + Valeur + " non valide : " + e.Message);
+            } catch (Exception) {
+                return false;
 
             }
         }
@@ -126,7 +126,7 @@ namespace FICHSUP_PSY.metier {
 
             switch (sDate.Length) {
                 case 6:
-                    dDate = new DateTime(Convert.ToInt32(sDate.Substring(4, 2)), Convert.ToInt32(sDate.Substring(2, 2)), Convert.ToInt32(sDate.Substring(0, 2)));
+                    dDate = new DateTime(System.Globalization.CultureInfo.InvariantCulture.Calendar.ToFourDigitYear(Convert.ToInt32(sDate.Substring(4, 2))), Convert.ToInt32(sDate.Substring(2, 2)), Convert.ToInt32(sDate.Substring(0, 2)));
                     break;
                 case 8:
                     sDate = sDate.Trim(toDelimiters);
@@ -166,15 +166,15 @@ namespace FICHSUP_PSY.metier {
                 return null;
             }
 
-            if (!IsInteger(trim)) {
+            if (trim != "ET" && !IsInteger(trim)) {
                 return null;
             }
 
             switch (trim) {
                 case "ET":
+                case "1":
                     nTrim = "4" + "/" + Convert.ToString(Convert.ToInt32(an) - 1);
                     break;
-                case "1":
                 case "2":
                 case "3":
                     nTrim = Convert.ToString(Convert.ToInt32(trim) - 1) + "/" + an;
@@ -514,7 +514,13 @@ namespace FICHSUP_PSY.metier {
             //mise en place du stream
             // si le fichier existe ... il est detruit, si il nexiste pas, il est cr
             StreamReader sr = new StreamReader(sFicIn, Encoding.Default);
-            StreamWriter monStreamWriterPGM2 = new StreamWriter(sFicOut, false, System.Text.Encoding.Default);
+            StreamWriter monStreamWriterPGM2;
+            try {
+                monStreamWriterPGM2 = new StreamWriter(sFicOut, false, System.Text.Encoding.Default);
+            } catch {
+                sr.Close();
+                throw;
+            }
             int i = 0;
             string r = String.Empty;
             try {
@@ -558,7 +564,13 @@ namespace FICHSUP_PSY.metier {
             RecupValNumChamp(dtable, "090111", s, sChampRef);
 
             StreamReader sr = new StreamReader(sFileNameSrc, Encoding.Default);
-            StreamWriter sw = new StreamWriter(sFileNameDest, false, System.Text.Encoding.Default);
+            StreamWriter sw;
+            try {
+                sw = new StreamWriter(sFileNameDest, false, System.Text.Encoding.Default);
+            } catch {
+                sr.Close();
+                throw;
+            }
             try {
                 while ((sData = sr.ReadLine()) != null) {
                     iNbLu = iNbLu + 1;
@@ -644,7 +656,13 @@ namespace FICHSUP_PSY.metier {
             int iPosVarPer = RecupPositionChamp(dtable, sKeyChamp, sValChamp, sVarTaillChamp);
 
             StreamReader sr = new StreamReader(sFileNameSrc, Encoding.Default);
-            StreamWriter sw = new StreamWriter(sFileNameDest, false, System.Text.Encoding.Default);
+            StreamWriter sw;
+            try {
+                sw = new StreamWriter(sFileNameDest, false, System.Text.Encoding.Default);
+            } catch {
+                sr.Close();
+                throw;
+            }
             try {
                 while ((sData = sr.ReadLine()) != null) {
                     iNbLu = iNbLu + 1;
@@ -825,10 +843,10 @@ namespace FICHSUP_PSY.metier {
             s = s + sCondition;
 
             for (i = 0; i < sListChampsUnique.Length; i++) {
-                s = s + " AND " + sListChampsUnique[i] + "=" + sListVal[i] + "";
+                s = s + " AND " + sListChampsUnique[i] + "=?";
             }
 
-            DataTable dt = da.doREQ_SEL_DT(s, sNomTable);
+            DataTable dt = da.doREQ_SEL_DT(s, sNomTable, sListVal);
             if (dt == null) throw new System.NullReferenceException("contrle d'unicit dans la table : " + sNomTable + " impossible");
 
             if (dt.Rows.Count == 1) {
@@ -876,17 +894,19 @@ namespace FICHSUP_PSY.metier {
 
             FileLogStreamW = new System.IO.StreamWriter(FileLogStream, Encoding.Default);
 
-            if (AffCart) {
-                Cartouche(sPathApp, FileLogStreamW, "PARAM", sNomProduit);
+            try {
+                if (AffCart) {
+                    Cartouche(sPathApp, FileLogStreamW, "PARAM", sNomProduit);
+                }
+
+                if (AffDate) {
+                    FileLogStreamW.WriteLine("Date du traitement : " + DateTime.Now);
+                }
+
+                FileLogStreamW.WriteLine(Message);
+            } finally {
+                FileLogStreamW.Close();
             }
-
-            if (AffDate) {
-                FileLogStreamW.WriteLine("Date du traitement : " + DateTime.Now);
-            }
-
-            FileLogStreamW.WriteLine(Message);
-
-            FileLogStreamW.Close();
         }
 
         public void EcritFichierLog(
@@ -949,6 +969,7 @@ namespace FICHSUP_PSY.metier {
 
                 }
             } catch (Exception) {
+                tr.Close();
                 return null;
             }
 
@@ -967,7 +988,7 @@ namespace FICHSUP_PSY.metier {
                     }
                 }
             } catch (Exception) {
-
+                tr.Close();
                 return null;
             }
             tr.Close();

@@ -116,11 +116,12 @@ namespace QUATEVIA.API.PP.UTILS.BD
         /// </summary>
         /// <param name="sRequete"></param>
         /// <param name="sNomTable"></param>
+        /// <param name="tValeurs">Valeurs des paramètres ? de la requête, dans leur ordre</param>
         /// <returns></returns>
 		//fonction qui execute la requete sRequete en récupérant les données de la base 
         //et les mettant dans une datatable tbLigne (retourne la datatable remplit)
         //envoie la requete et remplit une datatable avec les lignes récupérées 
-        public DataTable doREQ_SEL_DT(string sRequete, string sNomTable)
+        public DataTable doREQ_SEL_DT(string sRequete, string sNomTable, params object[] tValeurs)
         {
             OleDbDataAdapter daSelect;
             DataSet ds = new DataSet();
@@ -128,6 +129,8 @@ namespace QUATEVIA.API.PP.UTILS.BD
             DataTable tbLigne;
 
             daSelect = new OleDbDataAdapter(sRequete, sConnection);
+            foreach (object oValeur in tValeurs)
+                daSelect.SelectCommand.Parameters.AddWithValue("?", oValeur);
 
             try
             {
@@ -235,7 +238,7 @@ namespace QUATEVIA.API.PP.UTILS.BD
                 case 2: //XML
                     sRequete = "Insert Into " + sNomTable +
                         " Select InputStream.* From Xml.Xml8;FileName=" + fi.DirectoryName +
-                        @"\" + sNomFichier + ";Root=\"docroot\"";
+                        @"\" + fi.Name + ";Root=\"docroot\"";
                     break;
 
                 default:    //Aucun
@@ -244,10 +247,27 @@ namespace QUATEVIA.API.PP.UTILS.BD
             }
 
             // The table is emptied before the insert, so it holds only the imported file's rows;
-            // the result of the delete is not checked.
-            doREQ_ACT("DELETE * FROM " + sNomTable);
-            // Only the insert decides the return value.
-            return doREQ_ACT(sRequete);
+            // both run in one transaction, so a failed insert leaves the table as it was.
+            OleDbConnection cnConnex = new OleDbConnection(sConnection);
+            cnConnex.Open();
+            OleDbTransaction trImport = cnConnex.BeginTransaction();
+            try
+            {
+                new OleDbCommand("DELETE * FROM " + sNomTable, cnConnex, trImport).ExecuteNonQuery();
+                new OleDbCommand(sRequete, cnConnex, trImport).ExecuteNonQuery();
+                trImport.Commit();
+                return true;
+            }
+            catch (Exception Exp)
+            {
+                Console.WriteLine(Exp);
+                trImport.Rollback();
+                return false;
+            }
+            finally
+            {
+                cnConnex.Close();
+            }
         }
     }
 }

@@ -120,7 +120,57 @@ namespace FICHSUP_PSY.Tests
 					Assert.Single(boites.Textes);
 					Assert.Equal(DialogResult.None, fiche.DialogResult);
 					Assert.Equal("B0002", Outils.Valeur("SELECT CODE FROM ds23190 WHERE NumEnregistrement = 2"));
+					// A record whose reference is not in the list: Valider reports it.
+					new QUATEVIA.API.PP.UTILS.BD.AccesBD().doREQ_ACT("UPDATE ds23190 SET REF1 = 'Z99' WHERE ID = 1");
+					FichsupEditForm autre = Formulaire(ISaisie.eRetourTrt.MiseAJour, "1");
+					autre.Show();
+					Outils.Attend();
+					Outils.Champ<Button>(autre, "btnValider").PerformClick();
+					Assert.Equal(2, boites.Textes.Count);
 				}
+			});
+		}
+
+		[Fact]
+		public void LesListesSeRemplissentEtLesColonnesDeLaGrilleSeDimensionnent()
+		{
+			string t = Outils.Travail();
+			Outils.Ecran(delegate
+			{
+				Classe.Util util = new Classe.Util();
+				Assert.Equal(3, ((CheckedListBox)util.LoadRefNewVersionFichSup(new CheckedListBox(), t + @"Ref\Ref1.xml", "ds13712", "Code", "Libell", null, false)).Items.Count);
+				Assert.NotNull(util.LoadRefNewVersionFichSup(new QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox(), t + @"Ref\Ref1.xml", "ds13712", "Code", "Libell", null, true));
+				Assert.Equal("CODE", ((ComboBox)util.LoadRefBDFichSup(new ComboBox(), "SELECT CODE, REF1 FROM ds23190", "CODE", "REF1")).ValueMember);
+				Assert.Equal(3, ((CheckedListBox)util.LoadRefBDFichSup(new CheckedListBox(), "SELECT CODE, REF1 FROM ds23190", "CODE", "REF1")).Items.Count);
+				Form f = new Form();
+				QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox code = new QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox(), libelle = new QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox();
+				QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIADataGrid grille = new QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIADataGrid();
+				f.Controls.AddRange(new Control[] { code, libelle, grille });
+				f.Show();
+				util.Load2ComboBox(ref code, ref libelle, "SELECT CODE, REF1 FROM ds23190 ORDER BY CODE DESC", "CODE", "REF1");
+				Outils.Attend();
+				Assert.Equal("A0001|A01", code.Text + "|" + libelle.Text);
+				// A hidden key column, a long code and a short label.
+				DataTable table = new DataTable("T");
+				table.Columns.Add("ID");
+				table.Columns.Add("CODE");
+				table.Columns.Add("LIB");
+				table.Rows.Add("1", new string('W', 40), "a");
+				grille.DataSource = table;
+				DataGridTableStyle style = new DataGridTableStyle();
+				style.MappingName = "T";
+				foreach (string sColonne in new[] { "ID", "CODE", "LIB" })
+					style.GridColumnStyles.Add(new DataGridTextBoxColumn { MappingName = sColonne, HeaderText = sColonne, Width = sColonne == "ID" ? 0 : 50 });
+				grille.TableStyles.Add(style);
+				util.DataGridColumnAutoResize(ref grille, 0);
+				Assert.Equal(0, style.GridColumnStyles[0].Width);
+				Assert.True(style.GridColumnStyles[1].Width > 4 * style.GridColumnStyles[2].Width);
+				style.GridColumnStyles[1].Width = style.GridColumnStyles[2].Width = 50;
+				DataGrid grilleSimple = grille;
+				util.DataGridColumnAutoResize(ref grilleSimple, 0);
+				Assert.Equal(0, style.GridColumnStyles[0].Width);
+				Assert.True(style.GridColumnStyles[1].Width > 4 * style.GridColumnStyles[2].Width);
+				Assert.Equal("525", util.Montant("5.256"));
 			});
 		}
 	}

@@ -1073,8 +1073,14 @@ namespace FICHSUP_PSY
 				// -1 marks "no count" until the writer's line count is read back after the file is
 				// closed.
 				nbLignesFichier = -1;
-				FichierText.RemplirFichierFixe(_PathWorkApp, ecrivain, typeFichier, requete, taillesChamps, 1);
-				ecrivain.Close();
+				try
+				{
+					FichierText.RemplirFichierFixe(_PathWorkApp, ecrivain, typeFichier, requete, taillesChamps, 1);
+				}
+				finally
+				{
+					ecrivain.Close();
+				}
 				nbLignesFichier = FichierText.nblig;
 				ValFormat.ControlValidFic(cheminFormat, fichierTemp, fichierValid, fichierExport, cheminControle, out nbLignes, out nbAvert, out nbErreurs);
 				ValFormat.InterpretValidFic(_PathWorkApp, MaVersionProduit, fichierValid, cheminRapport, Delim, posType, posCode, cheminFormat, nomTableFormat, nbLignes, nbAvert, nbErreurs, bEntete);
@@ -1278,8 +1284,14 @@ namespace FICHSUP_PSY
 						throw new System.Exception(StringResources.StringTable.ds(26660));
 					StreamWriter ecrivain = new StreamWriter(fichierTemp, false);
 					nbLignesFichier = -1;
-					FichierText.RemplirFichierFixe(_PathWorkApp, ecrivain, typeFichier, requete, taillesChamps, 1);
-					ecrivain.Close();
+					try
+					{
+						FichierText.RemplirFichierFixe(_PathWorkApp, ecrivain, typeFichier, requete, taillesChamps, 1);
+					}
+					finally
+					{
+						ecrivain.Close();
+					}
 					nbLignesFichier = FichierText.nblig;
 					ValFormat.ControlValidFic(cheminFormat, fichierTemp, fichierValid, fichierExport, cheminControle, out nbLignes, out nbAvert, out nbErreurs);
 					ValFormat.InterpretValidFic(_PathWorkApp, MaVersionProduit, fichierValid, cheminRapport, Delim, posType, posCode, cheminFormat, nomTableFormat, nbLignes, nbAvert, nbErreurs, bEntete);

@@ -256,9 +256,8 @@ namespace FICHSUP_PSY.Classe
                 int j = 0;
                 int k = 0;
 
-                // Fixed size of 20: a table with more than 20 styled, visible columns, or rows
-                // with more than 20 fields, runs past the end of these arrays and the exception is
-                // rethrown to the caller.
+                // Fixed size of 20: a table with more than 20 styled, visible columns runs past
+                // the end of these arrays and the exception is rethrown to the caller.
                 int[] visibleColIndex = new int[20];
                 int[] tableColIndex = new int[20];
                 float[] pixWidth = new float[20];
@@ -281,11 +280,12 @@ namespace FICHSUP_PSY.Classe
                     i = i + 1;
                 }
 
+                // Only the k slots filled above are measured and resized.
+                Array.Resize(ref visibleColIndex, k);
+                Array.Resize(ref tableColIndex, k);
+
                 Font headerFont = oDataGrid.TableStyles[tableName].HeaderFont;
                 k = 0;
-                // tableColIndex is read over its full length, so unfilled slots stay at 0 and
-                // measure the first column style's header again; the widths written at the end
-                // follow the same order.
                 foreach (int index in tableColIndex)
                 {
                     SizeF size = graphics.MeasureString(oDataGrid.TableStyles[tableName].GridColumnStyles[index].HeaderText, headerFont);
@@ -304,12 +304,11 @@ namespace FICHSUP_PSY.Classe
                     {
                         object[] fieldArray = row.ItemArray;
                         i = 0;
-                        // Each field of the row is measured by its position in ItemArray, so
-                        // widths line up with grid styles only when the styled columns follow the
-                        // table's column order.
-                        foreach (object item in fieldArray)
+                        // The field of each visible column is measured, in the order of the
+                        // headers.
+                        foreach (int iCol in visibleColIndex)
                         {
-                            string text = item.ToString();
+                            string text = fieldArray[iCol].ToString();
                             Font font = oDataGrid.Font;
                             SizeF size = graphics.MeasureString(text, font);
                             float currWidth = size.Width * (1.0F + (2.0F / size.Width));
@@ -330,6 +329,7 @@ namespace FICHSUP_PSY.Classe
                     oDataGrid.TableStyles[tableName].GridColumnStyles[index].Width = Convert.ToInt32(pixWidth[k]);
                     k = k + 1;
                 }
+                graphics.Dispose();
             }
             catch
             {
@@ -397,6 +397,12 @@ namespace FICHSUP_PSY.Classe
                     i = i + 1;
                 }
 
+                // Only the k slots filled above are measured, rotated and resized.
+                Array.Resize(ref visibleColIndex, k);
+                Array.Resize(ref tableColIndex, k);
+                Array.Resize(ref pixWidth, k);
+                Array.Resize(ref pixWidthCopy, k);
+
                 Font headerFont = oDataGrid.TableStyles[tableName].HeaderFont;
                 k = 0;
                 foreach (int index in tableColIndex)
@@ -413,9 +419,11 @@ namespace FICHSUP_PSY.Classe
                     {
                         object[] fieldArray = row.ItemArray;
                         i = 0;
-                        foreach (object item in fieldArray)
+                        // The field of each visible column is measured, in the order of the
+                        // headers.
+                        foreach (int iCol in visibleColIndex)
                         {
-                            string text = item.ToString();
+                            string text = fieldArray[iCol].ToString();
                             Font font = oDataGrid.Font;
                             SizeF size = graphics.MeasureString(text, font);
                             float currWidth = size.Width * (1.0F + (2.0F / size.Width));
@@ -464,6 +472,7 @@ namespace FICHSUP_PSY.Classe
                     oDataGrid.TableStyles[tableName].GridColumnStyles[index].Width = Convert.ToInt32(pixWidth[k]);
                     k = k + 1;
                 }
+                graphics.Dispose();
             }
             catch
             {
@@ -522,31 +531,29 @@ namespace FICHSUP_PSY.Classe
                 //Copier REF AMBU12 s'il existe
                 if (Directory.Exists(RepExe + "REF" + ConfigurationSettings.AppSettings["VersionRefAmbupOam"]))
                 {
-                    // Directory.Delete throws DirectoryNotFoundException when the profile folder
-                    // does not exist yet, which aborts the remaining copies and is rethrown to the
-                    // caller.
-                    Directory.Delete(RepProfile + ConfigurationSettings.AppSettings["RepertoirePackRefAmbupOam"], true);
+                    // A profile folder that does not exist yet has nothing to delete.
+                    _oMet.DeleteFolder(RepProfile + ConfigurationSettings.AppSettings["RepertoirePackRefAmbupOam"]);
                     Directory.CreateDirectory(RepProfile + ConfigurationSettings.AppSettings["RepertoirePackRefAmbupOam"]);
                     Quatevia.Commun.ParametrageRepertoire.ParamRepertoire.CopierVersRepertoire(RepExe + "REF" + ConfigurationSettings.AppSettings["VersionRefAmbupOam"], RepProfile + ConfigurationSettings.AppSettings["RepertoirePackRefAmbupOam"]);
                 }
                 //Copier REF ANO12 s'il existe
                 if (Directory.Exists(RepExe + "REF" + ConfigurationSettings.AppSettings["oVersionRefANO"]))
                 {
-                    Directory.Delete(RepProfile + ConfigurationSettings.AppSettings["oRepertoirePackRefANO"], true);
+                    _oMet.DeleteFolder(RepProfile + ConfigurationSettings.AppSettings["oRepertoirePackRefANO"]);
                     Directory.CreateDirectory(RepProfile + ConfigurationSettings.AppSettings["oRepertoirePackRefANO"]);
                     Quatevia.Commun.ParametrageRepertoire.ParamRepertoire.CopierVersRepertoire(RepExe + "REF" + ConfigurationSettings.AppSettings["oVersionRefANO"], RepProfile + ConfigurationSettings.AppSettings["oRepertoirePackRefANO"]);
                 }
                 //Copier REF_XPSY s'il existe
                 if (Directory.Exists(RepExe + "REF_" + ConfigurationSettings.AppSettings["XRepPackRefExamenComptl"]))
                 {
-                    Directory.Delete(RepProfile + ConfigurationSettings.AppSettings["XRepertoirePackRefExamenComptl"], true);
+                    _oMet.DeleteFolder(RepProfile + ConfigurationSettings.AppSettings["XRepertoirePackRefExamenComptl"]);
                     Directory.CreateDirectory(RepProfile + ConfigurationSettings.AppSettings["XRepertoirePackRefExamenComptl"]);
                     Quatevia.Commun.ParametrageRepertoire.ParamRepertoire.CopierVersRepertoire(RepExe + "REF_" + ConfigurationSettings.AppSettings["XRepPackRefExamenComptl"], RepProfile + ConfigurationSettings.AppSettings["XRepertoirePackRefExamenComptl"]);
                 }
                 //Copier REF_ZXPSY s'il existe
                 if (Directory.Exists(RepExe + "REF" + ConfigurationSettings.AppSettings["oVersionRefZIP"]))
                 {
-                    Directory.Delete(RepProfile + ConfigurationSettings.AppSettings["oRepertoirePackRefZIP"], true);
+                    _oMet.DeleteFolder(RepProfile + ConfigurationSettings.AppSettings["oRepertoirePackRefZIP"]);
                     Directory.CreateDirectory(RepProfile + ConfigurationSettings.AppSettings["oRepertoirePackRefZIP"]);
                     Quatevia.Commun.ParametrageRepertoire.ParamRepertoire.CopierVersRepertoire(RepExe + "REF" + ConfigurationSettings.AppSettings["oVersionRefZIP"], RepProfile + ConfigurationSettings.AppSettings["oRepertoirePackRefZIP"]);
                 }
@@ -604,9 +611,7 @@ namespace FICHSUP_PSY.Classe
 
                 }
 
-                // The match is on the full type name. QUATEVIAComboBox and CheckedListBox only
-                // match if GetType returns that exact text, so a namespaced type falls to the
-                // default branch.
+                // The match is on the full type name.
                 switch(obj.GetType().ToString())
                 {
                     case "System.Windows.Forms.ComboBox":
@@ -623,7 +628,7 @@ namespace FICHSUP_PSY.Classe
                         }
                         if(ocboBoxObj == null) throw new System.NullReferenceException("Pas de liste"); 
                         return ocboBoxObj;
-                    case "QUATEVIAComboBox":
+                    case "QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox":
                         QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox oQUATEVIAComboBox = (QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox) obj;
                         oQUATEVIAComboBox.DataSource = dt;
                         oQUATEVIAComboBox.ValueMember = DfltVwVal; 
@@ -637,7 +642,7 @@ namespace FICHSUP_PSY.Classe
                         }
                         if(oQUATEVIAComboBox == null) throw new System.NullReferenceException("Pas de liste"); 
                         return oQUATEVIAComboBox;
-                    case "CheckedListBox":
+                    case "System.Windows.Forms.CheckedListBox":
                         System.Windows.Forms.CheckedListBox oCLbxObj = (System.Windows.Forms.CheckedListBox) obj; 
 						
                         for(int i=0; i < dt.Rows.Count;i++)
@@ -672,7 +677,7 @@ namespace FICHSUP_PSY.Classe
         {
             try
             {
-                DataSet oDataSet = _oAccesBD.doREQ_SEL_DS(sRequete,"");
+                DataSet oDataSet = _oAccesBD.doREQ_SEL_DS(sRequete,"Table");
 
                 if(oDataSet == null) throw new System.NullReferenceException("Pas de datatset"); 
                 
@@ -680,10 +685,10 @@ namespace FICHSUP_PSY.Classe
 
                 if(oDataTable == null) throw new System.NullReferenceException("Il n'y a pas de table"); 
 
-                // Sorted is set before DataSource because a sorted combo box refuses a data source
-                // once bound. Both combos share one table, so selecting in one moves the other to
-                // the same row.
-                CbxCode.Sorted = true; //Trier la liste
+                // The list is sorted through the table's view: a sorted combo box refuses a data
+                // source. Both combos share one table, so selecting in one moves the other to the
+                // same row.
+                oDataTable.DefaultView.Sort = Code; //Trier la liste
                 CbxCode.DataSource = oDataTable;
                 CbxCode.ValueMember = Code;
                 CbxCode.DisplayMember = Code;
@@ -710,7 +715,7 @@ namespace FICHSUP_PSY.Classe
         {
             try
             {
-                System.Data.DataSet sqlReq = _oAccesBD.doREQ_SEL_DS(sRequete,"");
+                System.Data.DataSet sqlReq = _oAccesBD.doREQ_SEL_DS(sRequete,"Table");
 
                 if(sqlReq == null) throw new System.NullReferenceException("Pas de datatset"); 
                 
@@ -728,16 +733,13 @@ namespace FICHSUP_PSY.Classe
                 switch(obj.GetType().ToString())
                 {
                     case "System.Windows.Forms.ComboBox":
-                        // The plain ComboBox case casts to QUATEVIAComboBox, so it only succeeds
-                        // when the object's type name is reported as System.Windows.Forms.ComboBox
-                        // and it can be cast.
-                        QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox ocboBoxObj = (QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox) obj; 
+                        System.Windows.Forms.ComboBox ocboBoxObj = (System.Windows.Forms.ComboBox) obj; 
                         ocboBoxObj.DataSource = Dt;
                         ocboBoxObj.ValueMember = Code;
                         ocboBoxObj.DisplayMember = Libelle;
                         if(ocboBoxObj == null) throw new System.NullReferenceException("Pas de liste"); 
                         return ocboBoxObj;
-                    case "CheckedListBox":
+                    case "System.Windows.Forms.CheckedListBox":
                         System.Windows.Forms.CheckedListBox oCLbxObj = (System.Windows.Forms.CheckedListBox) obj; 
 						
                         for(int i=0; i < Dt.Rows.Count;i++)
@@ -762,7 +764,7 @@ namespace FICHSUP_PSY.Classe
         {
             try
             {
-                System.Data.DataSet sqlReq = _oAccesBD.doREQ_SEL_DS(sRequete, "");
+                System.Data.DataSet sqlReq = _oAccesBD.doREQ_SEL_DS(sRequete, "Table");
 
                 if (sqlReq == null) throw new System.NullReferenceException("Pas de datatset");
 
@@ -778,7 +780,7 @@ namespace FICHSUP_PSY.Classe
                 switch (obj.GetType().ToString())
                 {
                     case "System.Windows.Forms.ComboBox":
-                        QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox ocboBoxObj = (QUATEVIA.API.PP.UTILS.DESIGN.QUATEVIAComboBox)obj;
+                        System.Windows.Forms.ComboBox ocboBoxObj = (System.Windows.Forms.ComboBox)obj;
                         ocboBoxObj.DataSource = Dt;
                         ocboBoxObj.ValueMember = Code;
                         ocboBoxObj.DisplayMember = Libelle;
@@ -786,7 +788,7 @@ namespace FICHSUP_PSY.Classe
                         // This variant returns the table rather than the combo box, so the caller
                         // gets the data that was bound.
                         return Dt;
-                    case "CheckedListBox":
+                    case "System.Windows.Forms.CheckedListBox":
                         System.Windows.Forms.CheckedListBox oCLbxObj = (System.Windows.Forms.CheckedListBox)obj;
 
                         for (int i = 0; i < Dt.Rows.Count; i++)
@@ -934,9 +936,9 @@ namespace FICHSUP_PSY.Classe
                     if(index != -1)
                     {
                         sReturn = sMontant.Substring(0,index);
-                        // Example: "5.2" gives "5" + "20" = "520", and "5" gives "500". PadRight
-                        // only adds digits, so "5.256" gives "5256" with three decimals kept.
-                        sReturn = sReturn + sMontant.Substring(index + 1,sMontant.Length - 1 - index).PadRight(2,'0');
+                        // Example: "5.2" gives "5" + "20" = "520", and "5" gives "500". Two
+                        // decimals are kept, so "5.256" gives "525".
+                        sReturn = sReturn + sMontant.Substring(index + 1,sMontant.Length - 1 - index).PadRight(2,'0').Substring(0,2);
                     }
                     else
                     {
@@ -978,7 +980,7 @@ namespace FICHSUP_PSY.Classe
                     {
                         sReturn = sMontant.Substring(0, index);
                         // With NbAVirgule = 3, "5.2" gives "5200" and "5" gives "5000".
-                        sReturn = sReturn + sMontant.Substring(index + 1, sMontant.Length - 1 - index).PadRight(NbAVirgule, '0');
+                        sReturn = sReturn + sMontant.Substring(index + 1, sMontant.Length - 1 - index).PadRight(NbAVirgule, '0').Substring(0, NbAVirgule);
                     }
                     else
                     {
@@ -1013,8 +1015,8 @@ namespace FICHSUP_PSY.Classe
                 }
                 else
                 {
-                    // Example: "525" gives "5,25". A one-character amount makes Substring throw,
-                    // and the input is returned unchanged by the catch.
+                    // Example: "525" gives "5,25", and "5" gives "0,05".
+                    sMontant = sMontant.PadLeft(3, '0');
                     sReturn = sMontant.Substring(0,sMontant.Length - 2);
                     sReturn = sReturn + "," + sMontant.Substring(sMontant.Length - 2,2);
                 }
@@ -1046,6 +1048,7 @@ namespace FICHSUP_PSY.Classe
                 }
                 else
                 {
+                    sMontant = sMontant.PadLeft(NbAVirgule + 1, '0');
                     sReturn = sMontant.Substring(0, sMontant.Length - NbAVirgule);
                     sReturn = sReturn + "," + sMontant.Substring(sMontant.Length - NbAVirgule, NbAVirgule);
                 }

@@ -369,8 +369,8 @@ namespace FICHSUP_PSY.Interface_graphique
 		}
 
 		/// <summary>
-		/// Deletes the selected record after confirmation. The FINESS checks are outside any try,
-		/// so the exceptions they throw here are not caught by this handler.
+		/// Deletes the selected record after confirmation. A malformed FINESS is reported like any
+		/// other error of this handler.
 		/// </summary>
 		private void UBSuppr_Click(object sender, System.EventArgs e) 
 		{
@@ -388,25 +388,25 @@ namespace FICHSUP_PSY.Interface_graphique
 			
 			try
 			{
-				//  verif fmt fin finessJ
-				fmtFin.VerifFmtFiness(_sFinessJ);
-			}
-			catch(FormatException exc)
-			{
-				throw new Exception("Erreur de format avec le n° FINESS du site :" + Environment.NewLine + exc.Message);
-			}
-			try
-			{
-				//  verif fmt fin finessG
-				fmtFin.VerifFmtFiness(_sFinessG);
-			}
-			catch(FormatException exc)
-			{
-				throw new Exception("Erreur de format avec le n° FINESS d'exploitation :" + Environment.NewLine + exc.Message);
-			}
-			
-			try
-			{
+				try
+				{
+					//  verif fmt fin finessJ
+					fmtFin.VerifFmtFiness(_sFinessJ);
+				}
+				catch(FormatException exc)
+				{
+					throw new Exception("Erreur de format avec le n° FINESS du site :" + Environment.NewLine + exc.Message);
+				}
+				try
+				{
+					//  verif fmt fin finessG
+					fmtFin.VerifFmtFiness(_sFinessG);
+				}
+				catch(FormatException exc)
+				{
+					throw new Exception("Erreur de format avec le n° FINESS d'exploitation :" + Environment.NewLine + exc.Message);
+				}
+
 				// demande confirmation
 
 				string stmp = dgrdResultat[dgrdResultat.CurrentRowIndex, 0].ToString();

@@ -360,7 +360,7 @@ namespace FICHSUP_PSY.ListeFichsup {
          aDataLigne[5] = param[1];
          aDataLigne[6] = this.txtCode.Text.Trim();
          // SelectedValue is read without a null check, so each reference list must have a selected
-         // item.
+         // item; btnValider reports one that has none.
          aDataLigne[7] = cboRef1.SelectedValue.ToString();
          aDataLigne[8] = cboRef2.SelectedValue.ToString();
          aDataLigne[9] = cboRef3.SelectedValue.ToString();
@@ -413,14 +413,15 @@ namespace FICHSUP_PSY.ListeFichsup {
 
          QUATEVIA.API.PP.UTILS.BD.AccesBD oAccBD = new QUATEVIA.API.PP.UTILS.BD.AccesBD();
 
-         string sPathFichSup = _sPathApp + ConfigurationSettings.AppSettings[_sTypeFichsup];
-         string[] aDataLigne = GetDonneesLigne();
-         string[] aValeurs = { txtCode.Text, cboRef1.SelectedValue.ToString(), cboRef2.SelectedValue.ToString(), cboRef3.SelectedValue.ToString() };
-         string[] aNomsChamps = { StringTable.ds(15514), StringTable.ds(15536), StringTable.ds(15554), StringTable.ds(15574) };
-         string sParamMoisDeb = StringTable.ds(15598), sParamMoisFin = StringTable.ds(15616), sMoisDebut = _oTrtBD.RechBDDParamByNom(sParamMoisDeb), sMoisFin = _oTrtBD.RechBDDParamByNom(sParamMoisFin);
-         string[] param = _oMet.TrPeriodeToDate(sMoisDebut, sMoisFin, null);
-         string sCondPeriode = StringTable.ds(15630) + _sNomTable + StringTable.ds(15648) + _sNomTable + StringTable.ds(15716) + _sNomTable + StringTable.ds(15784) + param[0] + StringTable.ds(15816) + _sNomTable + StringTable.ds(15832) + param[1] + StringTable.ds(15860);
          try {
+            // A reference list with no selected item fails here, and is reported below.
+            string sPathFichSup = _sPathApp + ConfigurationSettings.AppSettings[_sTypeFichsup];
+            string[] aDataLigne = GetDonneesLigne();
+            string[] aValeurs = { txtCode.Text, cboRef1.SelectedValue.ToString(), cboRef2.SelectedValue.ToString(), cboRef3.SelectedValue.ToString() };
+            string[] aNomsChamps = { StringTable.ds(15514), StringTable.ds(15536), StringTable.ds(15554), StringTable.ds(15574) };
+            string sParamMoisDeb = StringTable.ds(15598), sParamMoisFin = StringTable.ds(15616), sMoisDebut = _oTrtBD.RechBDDParamByNom(sParamMoisDeb), sMoisFin = _oTrtBD.RechBDDParamByNom(sParamMoisFin);
+            string[] param = _oMet.TrPeriodeToDate(sMoisDebut, sMoisFin, null);
+            string sCondPeriode = StringTable.ds(15630) + _sNomTable + StringTable.ds(15648) + _sNomTable + StringTable.ds(15716) + _sNomTable + StringTable.ds(15784) + param[0] + StringTable.ds(15816) + _sNomTable + StringTable.ds(15832) + param[1] + StringTable.ds(15860);
             string sCmd;
             // An empty record number together with line -1 marks a new row, so the query has no
             // record filter. Otherwise the current record number is appended to the query.

@@ -169,7 +169,7 @@ namespace FICHSUP_PSY
 			// 
 			this.menuItem2.Index = 1;
 			this.menuItem2.Text = StringResources.StringTable.ds(18074);
-			this.menuItem2.Click += new System.EventHandler(this.DecoupClick);
+			this.menuItem2.Click += new System.EventHandler(this.QuitterClick);
 			// 
 			// menuItem1
 			// 
@@ -358,7 +358,7 @@ namespace FICHSUP_PSY
 			this.btQuitter.Size = new System.Drawing.Size(120, 23);
 			this.btQuitter.TabIndex = 3;
 			this.btQuitter.Text = StringResources.StringTable.ds(19632);
-			this.btQuitter.Click += new System.EventHandler(this.DecoupClick);
+			this.btQuitter.Click += new System.EventHandler(this.QuitterClick);
 			// 
 			// groupBox7
 			// 
@@ -564,7 +564,7 @@ namespace FICHSUP_PSY
 		}
 
 		#region Evenements Formulaire Psy
-		private void Form1_Load(object e, System.EventArgs o)
+		private void Form1_Load(object sender, System.EventArgs e)
 		{
 			// The parameter window opens when the work folder is unset, forced by settings, or
 			// missing, or when any required subfolder is missing. It is shown non-modally, so
@@ -638,12 +638,12 @@ namespace FICHSUP_PSY
 					ex.GetBaseException().Message, StringResources.StringTable.ds(20870),MessageBoxButtons.OK,MessageBoxIcon.Warning);
 			}
 		}
-		private void DecoupClick(object e, System.EventArgs o)
+		private void QuitterClick(object sender, System.EventArgs e)
 		{
 			Application.Exit();
 		}
 
-		private void tbFINESS1_Leave(object e, System.EventArgs o)
+		private void tbFINESS1_Leave(object sender, System.EventArgs e)
 		{
 			FICHSUP_PSY.Format.XmlFormatter ConfTB = new FICHSUP_PSY.Format.XmlFormatter();
 			string Titre = StringResources.StringTable.ds(20886);
@@ -676,7 +676,7 @@ namespace FICHSUP_PSY
 			}	
 		}
 
-		private void tbFINESS2_Leave(object e, System.EventArgs o)
+		private void tbFINESS2_Leave(object sender, System.EventArgs e)
 		{
 			FICHSUP_PSY.Format.XmlFormatter ConfTB = new FICHSUP_PSY.Format.XmlFormatter();
 			string Titre = StringResources.StringTable.ds(21102);
@@ -709,7 +709,7 @@ namespace FICHSUP_PSY
 			}	
 		}
 
-		private void cbAnnee_Leave(object e,System.EventArgs o)
+		private void cbAnnee_Leave(object sender, System.EventArgs e)
 		{
 			string Titre = StringResources.StringTable.ds(21324);
 			if (rbPersoSIH.Checked)
@@ -730,7 +730,7 @@ namespace FICHSUP_PSY
 					ex.GetBaseException().Message,StringResources.StringTable.ds(21374),MessageBoxButtons.OK,MessageBoxIcon.Warning);
 			}
 		}
-		private void cbTrimestre_Leave(object e, System.EventArgs o)
+		private void cbTrimestre_Leave(object sender, System.EventArgs e)
 		{
 			string Titre = StringResources.StringTable.ds(21390);
 			if (rbPersoSIH.Checked)
@@ -757,7 +757,7 @@ namespace FICHSUP_PSY
 		/// parameter is written twice per switch. The last write comes from the button being
 		/// checked.
 		/// </summary>
-		private void rbPersoSIH_CheckedChanged(object e, System.EventArgs o)
+		private void rbPersoSIH_CheckedChanged(object sender, System.EventArgs e)
 		{
 			string Titre = StringResources.StringTable.ds(21452);
 			if (rbPersoSIH.Checked)
@@ -777,7 +777,7 @@ namespace FICHSUP_PSY
 			}
 		}
 
-		private void rbFiness_CheckedChanged(object e, System.EventArgs o)
+		private void rbFiness_CheckedChanged(object sender, System.EventArgs e)
 		{
 			string Titre = StringResources.StringTable.ds(21526);
 			if (rbPersoSIH.Checked)
@@ -797,13 +797,13 @@ namespace FICHSUP_PSY
 			}
 		}
 
-		private void rbFrmVerif_CheckedChanged(object e, System.EventArgs o)
+		private void rbFrmVerif_CheckedChanged(object sender, System.EventArgs e)
 		{
 			groupBox6.Enabled = true;
 			groupBox1.Enabled = false;
 		}
 
-		private void btImport_Click(object e, System.EventArgs o)
+		private void btImport_Click(object sender, System.EventArgs e)
 		{
 			FICHSUP_PSY.Format.XmlFormatter ValFormat = new FICHSUP_PSY.Format.XmlFormatter();
 			string cheminTypes = _PathWorkApp + ConfigurationSettings.AppSettings[StringResources.StringTable.ds(21600)];
@@ -952,13 +952,13 @@ namespace FICHSUP_PSY
 			}
 		}
 
-		private void rbFrmSaisie_CheckedChanged(object e, System.EventArgs o)
+		private void rbFrmSaisie_CheckedChanged(object sender, System.EventArgs e)
 		{
 			groupBox6.Enabled = false;
 			groupBox1.Enabled = true;
 		}
 
-		private void btInterface_Click(object e, System.EventArgs o)
+		private void btInterface_Click(object sender, System.EventArgs e)
 		{
 			string Fichparam = _PathWorkApp + ConfigurationSettings.AppSettings[StringResources.StringTable.ds(23126)];
 			string cheminXmlSaisie = _PathWorkApp + ConfigurationSettings.AppSettings[StringResources.StringTable.ds(23136)];
@@ -990,7 +990,7 @@ namespace FICHSUP_PSY
 			}
 		}
 
-		private void btnEnvoi_Click(object e, System.EventArgs o)
+		private void btnEnvoi_Click(object sender, System.EventArgs e)
 		{
 			FICHSUP_PSY.Format.XmlFormatter ValFormat = new FICHSUP_PSY.Format.XmlFormatter();
 			FICHSUP.Fichiers.CFichierText FichierText = new FICHSUP.Fichiers.CFichierText();
@@ -1186,7 +1186,7 @@ namespace FICHSUP_PSY
 				maintenant.Second.ToString().PadLeft(2, '0') });
 		}
 
-		private void btnCreate_Click(object e, System.EventArgs o)
+		private void btnCreate_Click(object sender, System.EventArgs e)
 		{
 			FICHSUP_PSY.Format.XmlFormatter ValFormat = new FICHSUP_PSY.Format.XmlFormatter();
 			FICHSUP.Fichiers.CFichierText FichierText = new FICHSUP.Fichiers.CFichierText();
@@ -1331,7 +1331,7 @@ namespace FICHSUP_PSY
 			}
 		}
 
-		private void mnuManuel_Click(object e, System.EventArgs o)
+		private void mnuManuel_Click(object sender, System.EventArgs e)
 		{
 			string cheminManuel = _PathWorkApp + ConfigurationSettings.AppSettings[StringResources.StringTable.ds(27402)];
 			try
@@ -1345,7 +1345,7 @@ namespace FICHSUP_PSY
 			}
 		}
 
-		private void mnuApropos_Click(object e, System.EventArgs o)
+		private void mnuApropos_Click(object sender, System.EventArgs e)
 		{
 			nsApropos.Apropos frmApropos = new nsApropos.Apropos(_PathApplication);
 			frmApropos.ShowDialog(this);
@@ -1603,7 +1603,7 @@ namespace FICHSUP_PSY
 			}
 		}
 
-		private void ParametreClick(object e, System.EventArgs o)
+		private void ParametreClick(object sender, System.EventArgs e)
 		{
 			try
 			{

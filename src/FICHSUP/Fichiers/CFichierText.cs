@@ -298,17 +298,17 @@ namespace FICHSUP.Fichiers
 		{
 			StreamReader fsRead = new StreamReader(sNomFicIn,System.Text.Encoding.Default);
 			StreamWriter fsWrite = new StreamWriter(sNomFicOut,false,System.Text.Encoding.Default);
-			string mois;
+			string sLigLu;
 			string sLig ;
 			sLig="" ;
 			try
 			{
-				while ((mois = fsRead.ReadLine()) != null)
+				while ((sLigLu = fsRead.ReadLine()) != null)
 				{
 						// Characters 16 and 17 of each line are replaced by a 6-character value, so
 						// every line grows by 4. A line shorter than 18 characters makes Substring
 						// throw.
-						sLig = mois.Substring(0, 16) + "200510" + mois.Substring(18,(mois.Length - 18));
+						sLig = sLigLu.Substring(0, 16) + "200510" + sLigLu.Substring(18,(sLigLu.Length - 18));
 						fsWrite.WriteLine( sLig );
 				}
 			}

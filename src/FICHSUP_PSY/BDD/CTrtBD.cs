@@ -841,7 +841,7 @@ namespace FICHSUP_PSY.BDD
                     if (oDtNewChmp.Rows.Count > 0)
                     {
                         //Ecrit le resultat du regroupement dans un fichier LOG
-                        OnUBicLgs(sNomLog, sNomTableDest, oDtNewChmp);
+                        EcritLogRegroupement(sNomLog, sNomTableDest, oDtNewChmp);
 
                         // Opens the log with its associated program and blocks until that program
                         // closes. Processing resumes only after that; a program already running
@@ -1031,7 +1031,7 @@ namespace FICHSUP_PSY.BDD
       /// <param name="sNomLog">Nom du fichier LOG</param>
       /// <param name="sNomTable">Nom de la table</param>
       /// <param name="oTable">Table des informations a ajouter</param>
-       private void OnUBicLgs(string sNomLog, string sNomTable, DataTable oTable)
+       private void EcritLogRegroupement(string sNomLog, string sNomTable, DataTable oTable)
        {
            // The header is written first, whatever the table. Record lines follow only for
            // monsourd_psy.
@@ -1191,7 +1191,7 @@ namespace FICHSUP_PSY.BDD
             string[] tDate = m_cmetier.TrPeriodeToDate(sTrimestre,sAnnee, null);
             string[] tDatePrec = m_cmetier.TrPeriodeToDate(sTrPrec, sAnPrec, null);
 
-             //Si e3st une exception on arrete le traitement
+             //Si c'est une exception on arrete le traitement
             if (m_cmetier.bCompListe(sNomTable, sListExceptFic))
             {
                 return;
@@ -1316,7 +1316,7 @@ namespace FICHSUP_PSY.BDD
                     }
 
 
-                    //Si e3st une exception on arrete le traitement
+                    //Si c'est une exception on arrete le traitement
                     if (m_cmetier.bCompListe(sNomTable, sListExceptFic))
                     {
                         return;
@@ -1454,9 +1454,9 @@ namespace FICHSUP_PSY.BDD
 
             // The record number is checked for digits only before being placed unquoted in the
             // query.
-            Regex toto = new Regex(@"^\d+$");//Regex de test
+            Regex oRegex = new Regex(@"^\d+$");//Regex de test
 
-            if (!toto.IsMatch(NumEnr))
+            if (!oRegex.IsMatch(NumEnr))
             {
                 throw new FormatException("Le numero de l'enregistrement doit être un entier non signé");
             }

@@ -36,7 +36,7 @@ namespace FICHSUP_PSY.Format
 			IG
 		}
 		
-		private AccesBD myAccessBDAno;
+		private AccesBD myAccessBD;
 		private DataSet MydataSet;
 
 		/// <summary>
@@ -44,7 +44,7 @@ namespace FICHSUP_PSY.Format
 		/// </summary>
 		public XmlFormatter()
 		{
-			myAccessBDAno=new AccesBD();
+			myAccessBD=new AccesBD();
 		}
 
 		/// <summary>
@@ -346,7 +346,7 @@ namespace FICHSUP_PSY.Format
 			
 			string sPathFichFmtBDD=sPathApplication+ConfigurationSettings.AppSettings["ExportFmtBDD"];
 
-            CMetier Lase = new CMetier(myAccessBDAno);
+            CMetier oMetier = new CMetier(myAccessBD);
 
 			//verif systèmes
 			if (sPathFichFmtBDD == "" || sPathFichFmtBDD == null)
@@ -356,7 +356,7 @@ namespace FICHSUP_PSY.Format
 
 			if(!Directory.Exists(sPathFichFmtBDD))
 			{
-				if(!Lase.CreateFolder(sPathFichFmtBDD)) 
+				if(!oMetier.CreateFolder(sPathFichFmtBDD)) 
 				{
                     throw new System.ArgumentException("Impossible creation du dossier", sPathFichFmtBDD);
 					
@@ -497,34 +497,34 @@ namespace FICHSUP_PSY.Format
 				//init
 				iNbKO=0;iNbLu=0; iNbOK=0;
  
-				CCtrlFmtFicSep C = new CCtrlFmtFicSep(FileFormatDescriptionFix);
+				CCtrlFmtFicSep oCtrlFmtSep = new CCtrlFmtFicSep(FileFormatDescriptionFix);
 				
 				//fichier a vérifier
-				C.FileToProcess=FicName;
+				oCtrlFmtSep.FileToProcess=FicName;
 
 				//fichiers résultats de vérification
-				C.ErrorFile=FicErr;
+				oCtrlFmtSep.ErrorFile=FicErr;
 
-				C.ReferenceDir=ReferenceDir;
+				oCtrlFmtSep.ReferenceDir=ReferenceDir;
 				
 				
-				C.ResultFile=FicResult;
+				oCtrlFmtSep.ResultFile=FicResult;
 
 				//fonctionnement de control des formats (verification de la source du fichier)
-				C.ValidFic();
+				oCtrlFmtSep.ValidFic();
 				
 
 				//Données retours
-				if(C.NbLu!=0)
+				if(oCtrlFmtSep.NbLu!=0)
 				{
-					iNbLu=C.NbLu;
-					iNbKO=C.NbKO;
-					iNbOK=C.NbOK;
+					iNbLu=oCtrlFmtSep.NbLu;
+					iNbKO=oCtrlFmtSep.NbKO;
+					iNbOK=oCtrlFmtSep.NbOK;
 				}
 				
 				
 				// If ValidFic throws, FreeRes is skipped.
-				C.FreeRes();
+				oCtrlFmtSep.FreeRes();
  
 
 			}
@@ -561,7 +561,7 @@ namespace FICHSUP_PSY.Format
 			string sLiterErr="";
 			
 			//dataset des type de colonnes : contient tableau assemblé pour faire un dataset
-			FICHSUP_PSY.metier.CMetier L = new FICHSUP_PSY.metier.CMetier(myAccessBDAno); 
+			FICHSUP_PSY.metier.CMetier oMetier = new FICHSUP_PSY.metier.CMetier(myAccessBD); 
 			string sType;
 
 			//Recup des données XML avec déclaration de tableau contenant le fichier xml
@@ -592,7 +592,7 @@ namespace FICHSUP_PSY.Format
                     //De cette ligne
                     string[] SplitLig = sLigLu.Split(sep);
                     //cast numerique
-                    if (!L.IsInteger(SplitLig[posrefErr -1]))
+                    if (!oMetier.IsInteger(SplitLig[posrefErr -1]))
                     {
                         throw new System.Exception("non traitee");
                     }
@@ -629,7 +629,7 @@ namespace FICHSUP_PSY.Format
 
 
                 
-                L.EcritFichierLog(sPathApp, sNomProduit, sNomLog, bAffCart, false, true, strMessageLog);
+                oMetier.EcritFichierLog(sPathApp, sNomProduit, sNomLog, bAffCart, false, true, strMessageLog);
 			}
 
 			catch (Exception e)
@@ -649,29 +649,29 @@ namespace FICHSUP_PSY.Format
 		public void SaisieValide(string sPathApp, string Dir, string Enr)
 		{
 			//recup info systèmes
-			CMetier L = new CMetier(myAccessBDAno); 
+			CMetier oMetier = new CMetier(myAccessBD); 
 
 			//classe pour le recuperer le chemin systeme (bdd accès)
-			CTrtBD C = new CTrtBD(this.myAccessBDAno);
+			CTrtBD oTrtBD = new CTrtBD(this.myAccessBD);
 			string sNumPer ="NUMPER";
             string sDtFin ="DTFIN";
 			
 			//Lit bdd avec chemin saisie par ini
-			string sNumeroperiode = C.RechBDDParamByNom(sPathApp, sNumPer);
+			string sNumeroperiode = oTrtBD.RechBDDParamByNom(sPathApp, sNumPer);
 
-			string sParamDtFin = C.RechBDDParamByNom(sPathApp, sDtFin);
-            L.TrPeriodeToDate(sNumeroperiode, sParamDtFin,null);
+			string sParamDtFin = oTrtBD.RechBDDParamByNom(sPathApp, sDtFin);
+            oMetier.TrPeriodeToDate(sNumeroperiode, sParamDtFin,null);
 
 			//empreinte systeme
 			string sPathFicFmt=sPathApp+ConfigurationSettings.AppSettings["ExportFichier1"];
 
 			//operateur controle :
-			QUATEVIA.API.PP.UTILS.CCtrlFmtFic CLS = new QUATEVIA.API.PP.UTILS.CCtrlFmtFic(Dir);
+			QUATEVIA.API.PP.UTILS.CCtrlFmtFic oFmtFic = new QUATEVIA.API.PP.UTILS.CCtrlFmtFic(Dir);
 
 			//sinon message erreurs
-			if(!CLS.ValidFmtEnr(Enr,sPathFicFmt))
+			if(!oFmtFic.ValidFmtEnr(Enr,sPathFicFmt))
 			{
-				throw new Exception(CLS.MsgErr);
+				throw new Exception(oFmtFic.MsgErr);
 			}
  
 

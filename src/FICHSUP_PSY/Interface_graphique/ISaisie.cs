@@ -80,21 +80,21 @@ namespace FICHSUP_PSY.Interface_graphique
 			string[] sDate = _oMetier.TrPeriodeToDate(sTrimestre, sAnnee);
 			string[] TabTrimPrec = null;
 
-			int ctrtr = 0;
-			int ctann = 1;
+			int iColNomListe = 0;
+			int iColCleFic = 1;
 			string sKeyTitle = "NOMLISTE";
 			_sColCle = "NOMTYPFICHSUP";
 			//recup attributs du fichier
 			DataRow  dtrAttribut = _oMetier.RechAttributFic(sNomTable, sNomRefFic, sNomTableRefFic, sKeyTitle);
-			_sNomListe  = dtrAttribut.ItemArray[ctrtr].ToString();
-			_sCleFic = dtrAttribut.ItemArray[ctann].ToString();
+			_sNomListe  = dtrAttribut.ItemArray[iColNomListe].ToString();
+			_sCleFic = dtrAttribut.ItemArray[iColCleFic].ToString();
 
 			DataTable dtaFic = fmt.ReadXmlToDatatable(sNomRefFic, sNomTableRefFic);
 			// The formatter signals a read failure by returning null, so it is turned into an
 			// exception here instead of failing later on the index lookup.
 			if(dtaFic==null)
 				throw new NullReferenceException("erreur de lecture du fichier : " + sNomRefFic);
-			_iIndexFic = _oMetier.RechIndexTable(dtaFic, ctann, sNomTable);
+			_iIndexFic = _oMetier.RechIndexTable(dtaFic, iColCleFic, sNomTable);
 
 			string sLaAffich = _oMetier.AffParam(sFinessG, sFinessJ, sTrimestre, sAnnee);
 			string[] sLaTab;
@@ -350,13 +350,13 @@ namespace FICHSUP_PSY.Interface_graphique
 				string stmp = _dtbResultat.Columns[0].ColumnName;
 				OuvrirFenSaisie(typTrt);
 				//cherche le CurrentRow dans le fils
-				DataView dvuFund = new DataView(_dtbResultat);
-				dvuFund.Sort=stmp;
-				DataRowView[] drwPosCurRow = dvuFund.FindRows(iKeyCurRow);
-				dvuFund = new DataView(_dtbResultat,"" , stmp, DataViewRowState.CurrentRows);
+				DataView dvuResultat = new DataView(_dtbResultat);
+				dvuResultat.Sort=stmp;
+				DataRowView[] drwPosCurRow = dvuResultat.FindRows(iKeyCurRow);
+				dvuResultat = new DataView(_dtbResultat,"" , stmp, DataViewRowState.CurrentRows);
 				// Puts the cursor back on the edited record by its key. Find returns -1 if the row
 				// is gone.
-				dgrdResultat.CurrentRowIndex = dvuFund.Find(iKeyCurRow);
+				dgrdResultat.CurrentRowIndex = dvuResultat.Find(iKeyCurRow);
 				// recharge dgrd
 				_dtbResultat = RecupBase(_sPathApp, _sNomTable, sDate, _sNomRefFic, _sNomTableRefFic, _sNomRef, _sNomTableRef, _tColOblig, _iIndexFic, _iPosTyp, _sColCle);
 				_dtbResultat.DefaultView.Sort = stmp + " ASC";
@@ -490,11 +490,11 @@ namespace FICHSUP_PSY.Interface_graphique
 				if(ligne<0)
 					return(false);
 				string stmp = _dtbResultat.Columns[0].ColumnName;
-				DataView dvuFund = new DataView(_dtbResultat);
-				dvuFund.Sort=stmp;
+				DataView dvuResultat = new DataView(_dtbResultat);
+				dvuResultat.Sort=stmp;
 				// Searches the sorted view by the column 0 value of the selected grid row, so the
 				// current row index must still match the data that is displayed.
-				DataRowView[] drwPosCurRow = dvuFund.FindRows(dgrdResultat[dgrdResultat.CurrentRowIndex, 0]);
+				DataRowView[] drwPosCurRow = dvuResultat.FindRows(dgrdResultat[dgrdResultat.CurrentRowIndex, 0]);
 				foreach( DataRowView rw in drwPosCurRow )
 				{ 
 					sNomKey =  rw[_sColCle].ToString();

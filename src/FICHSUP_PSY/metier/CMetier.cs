@@ -542,7 +542,7 @@ namespace FICHSUP_PSY.metier {
             string sNomLog, string sNomRef, string sNomTable, string sChampRef,
             out int iNbLu, out int iNbOK, out int iNbKO) {
 
-            long AbTotal;
+            long lTailleTotale;
             XmlFormatter fmt = new XmlFormatter();
             string sData = "";
             string sErreur = "";
@@ -558,7 +558,7 @@ namespace FICHSUP_PSY.metier {
                 throw new System.NullReferenceException("Le fichier de config est incorrect" + sNomRef);
             }
 
-            AbTotal = RecupTailleTotale(dtable, sChampRef);
+            lTailleTotale = RecupTailleTotale(dtable, sChampRef);
 
             // Repreage de l'indicateur de longueur variable dans le nom du fichier
             RecupValNumChamp(dtable, "090111", s, sChampRef);
@@ -578,9 +578,9 @@ namespace FICHSUP_PSY.metier {
                         iNbKO = iNbKO + 1;
                         sErreur = sErreur + "[ Erreu Ligne : " + iNbLu + " ] Ligne Vide [" + System.Environment.NewLine;
                         sErreur = sErreur + sData + "]" + System.Environment.NewLine;
-                    } else if (sData.Length >= AbTotal) {
+                    } else if (sData.Length >= lTailleTotale) {
                         iNbOK = iNbOK + 1;
-                        sw.WriteLine(sData.Substring(0, (int)AbTotal));
+                        sw.WriteLine(sData.Substring(0, (int)lTailleTotale));
                     } else {
                         iNbKO = iNbKO + 1;
                         sErreur = sErreur + "[ Erreur Ligne : " + iNbLu + " ] Taille incorrecte[" + sData + System.Environment.NewLine;

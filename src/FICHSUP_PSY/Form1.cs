@@ -1340,8 +1340,7 @@ namespace FICHSUP_PSY
 			}
 			catch (System.Exception ex)
 			{
-				string message = ex.Message;
-				MessageBox.Show(message, StringResources.StringTable.ds(27412), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				MessageBox.Show(ex.Message, StringResources.StringTable.ds(27412), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 		}
 
@@ -1384,7 +1383,7 @@ namespace FICHSUP_PSY
 			string nomTable = StringResources.StringTable.ds(27738);
 			string colonneValeur = StringResources.StringTable.ds(27756);
 			string colonneAffichage = StringResources.StringTable.ds(27778);
-			cbTypeEnvoi = (ComboBox)_oMet.LoadRef(cbTypeEnvoi, cheminRef, nomTable, colonneValeur, colonneAffichage, (string)null);
+			cbTypeEnvoi = (ComboBox)_oMet.LoadRef(cbTypeEnvoi, cheminRef, nomTable, colonneValeur, colonneAffichage, null);
 			if (cbTypeEnvoi == null)
 				throw new NullReferenceException(StringResources.StringTable.ds(27796));
 		}

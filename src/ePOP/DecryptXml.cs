@@ -177,7 +177,7 @@ namespace ePOP
                                     // shallower than record[n - sk]; for example depths 0,1,2 with
                                     // text in the third record link it to the second, then the
                                     // second to the first.
-                                    if (Convert.ToInt32(record[n - sk - sl].Index) == (Convert.ToInt32(record[n - sk].Index) - 1))
+                                    if (record[n - sk - sl].Index == record[n - sk].Index - 1)
                                     {
                                         record[n - sk].Conteneur = record[n - sk - sl].Nom;
                                         if (record[n - sk].Type == null)
@@ -231,9 +231,8 @@ namespace ePOP
                 xmlTextReader.Close();
                 return record;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string strMessage = e.Message;
                 xmlTextReader.Close();
                 return null;
             }

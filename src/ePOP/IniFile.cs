@@ -21,8 +21,6 @@ namespace ePOP
 		private static extern int GetPrivateProfileString(string section, string key, string def, System.Text.StringBuilder retVal, int size, string filePath);
 
 
-		[System.Runtime.CompilerServices.MethodImpl(
-			System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public IniFile(string INIPath)
 
 			{
@@ -32,20 +30,16 @@ namespace ePOP
 			}
 
 
-		[System.Runtime.CompilerServices.MethodImpl(
-			System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void IniWriteValue(string Section, string Key, string Value)
 
 			{
 
 			// The Win32 result is ignored, so write failures are silent.
-			long i = WritePrivateProfileString(Section, Key, Value, path);
+			WritePrivateProfileString(Section, Key, Value, path);
 
 		}
 
 
-		[System.Runtime.CompilerServices.MethodImpl(
-			System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public string IniReadValue(string Section, string Key)
 
 			{
@@ -54,7 +48,7 @@ namespace ePOP
 			// string.
 			System.Text.StringBuilder temp = new System.Text.StringBuilder(255);
 
-			int i = GetPrivateProfileString(Section, Key, "", temp, 255, path);
+			GetPrivateProfileString(Section, Key, "", temp, 255, path);
 
 			return temp.ToString();
 

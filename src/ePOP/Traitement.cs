@@ -20,12 +20,10 @@ namespace ePOP
 		// Lecture du fichier de atttributes
 		public Fichier[] Traitements
 		{
-			[System.Runtime.CompilerServices.MethodImpl(
-			System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]get{return _Traitement;}
+			get{return _Traitement;}
 		}
 		// lecture du fichier de configuration
-		[System.Runtime.CompilerServices.MethodImpl(
-			System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]public Traitement()
+		public Traitement()
 		{
 			this._Traitement = lire_traitement();
 		}
@@ -33,18 +31,15 @@ namespace ePOP
 		// nombre de fichier dans fichier de configuration
 		public int nb_fichiers
 		{
-			[System.Runtime.CompilerServices.MethodImpl(
-			System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]get {return _nb_fichiers;}
-			[System.Runtime.CompilerServices.MethodImpl(
-			System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]set {_nb_fichiers=value;}
+			get {return _nb_fichiers;}
+			set {_nb_fichiers=value;}
 		}
 
 		/// <summary>
 		/// Procedure pour lire les attributs d'un fichier à partir du fichier de configuration
 		/// </summary>
 		/// <returns>Fichier[]</returns>
-		[System.Runtime.CompilerServices.MethodImpl(
-			System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]private Fichier[] lire_traitement()
+		private Fichier[] lire_traitement()
 		{
 			System.IO.FileInfo fi = new System.IO.FileInfo(Application.ExecutablePath);
 			// FILEPATHlIST is appended directly to the directory name, so the setting must begin
@@ -114,8 +109,7 @@ namespace ePOP
 			return temp;
 		}
 		// rechercher les sttribut par type de fichier
-		[System.Runtime.CompilerServices.MethodImpl(
-			System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]public Fichier RechAttributs(string TypFic)
+		public Fichier RechAttributs(string TypFic)
 		{
 			Fichier[] fichier;
 			// apeller lire_traitement pour récupérer la liste des fichiers

@@ -398,8 +398,8 @@ namespace FICHSUP.Fichiers
                                 while (go_on)
                                 {
                                     //verification of the existence of the element 
-                                    if ((System.Convert.ToInt32(cXmlFileTab[j - j_aux - i_aux].Index)) ==
-                                         (System.Convert.ToInt32(cXmlFileTab[j - j_aux].Index) - 1))
+                                    if (cXmlFileTab[j - j_aux - i_aux].Index ==
+                                         cXmlFileTab[j - j_aux].Index - 1)
                                     {
                                         cXmlFileTab[j - j_aux].Conteneur = (cXmlFileTab[j - j_aux - i_aux].NomElem);
 

@@ -119,8 +119,6 @@ namespace FICHSUP_PSY.Interface_graphique
 		/// <summary>
 		/// Nettoyage des ressources utilisées.
 		/// </summary>
-		[System.Runtime.CompilerServices.MethodImpl(
-			System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing )

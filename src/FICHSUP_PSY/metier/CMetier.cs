@@ -880,8 +880,6 @@ namespace FICHSUP_PSY.metier {
             bool Append,
             string Message) {
 
-            FileInfo FileLog = new FileInfo(fichier);
-
             System.IO.FileStream FileLogStream;
 
             if (Append) {

@@ -6,7 +6,7 @@ using Xunit;
 namespace FICHSUP_PSY.Tests
 {
 	/// <summary>
-	/// The main window's jobs, run as the user runs them: start, identifiers, period and source,
+	/// What the main window does, run as the user runs it: start, identifiers, period and source,
 	/// parameters, manual, about, quit.
 	/// </summary>
 	public class FenetrePrincipaleTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace FICHSUP_PSY.Tests
 {
 	/// <summary>
-	/// The rules that the main window's and the list's jobs rest on.
+	/// The rules that the main window and the record list rest on.
 	/// </summary>
 	public class ReglesTests
 	{

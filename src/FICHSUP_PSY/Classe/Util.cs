@@ -175,7 +175,7 @@ namespace FICHSUP_PSY.Classe
         }
 
         /// <summary>
-        /// Méthode permettant d'inserer une colonne vide dans une table, ceci uniquement pour amzuser la fonction DataColumnAutorezie.
+        /// Méthode permettant d'inserer une colonne vide dans une table, ceci uniquement pour utiliser la fonction DataGridColumnAutoResize.
         /// </summary>
         /// <param name="NomDataSet">Nom du dataset ayant les données a charger de type DataSet</param>
         /// <param name="IndexColumn">Index de la colonne de type Int</param>

@@ -977,11 +977,11 @@ namespace FICHSUP_PSY
 			string param4 = _oTrtBD.RechBDDParamByNom(StringResources.StringTable.ds(23338));
 			try 
 			{
-				FICHSUP_PSY.Interface_graphique.ISaisie vfrmSaisieISaisie = new FICHSUP_PSY.Interface_graphique.ISaisie(
+				FICHSUP_PSY.Interface_graphique.ISaisie frmSaisie = new FICHSUP_PSY.Interface_graphique.ISaisie(
 					_PathWorkApp, MyArrayCombo, fichierSaisie,
 					param3, param4, param1, param2,
 					Fichparam, fichierLargeurs, cheminXmlSaisie, fichierDefine, nbCombo);
-				vfrmSaisieISaisie.ShowDialog();
+				frmSaisie.ShowDialog();
 			}
 			catch (System.Exception ex)
 			{

@@ -715,11 +715,11 @@ namespace FICHSUP_PSY.Classe
         {
             try
             {
-                System.Data.DataSet sqlReq = _oAccesBD.doREQ_SEL_DS(sRequete,"Table");
+                System.Data.DataSet oDataSet = _oAccesBD.doREQ_SEL_DS(sRequete,"Table");
 
-                if(sqlReq == null) throw new System.NullReferenceException("Pas de datatset"); 
+                if(oDataSet == null) throw new System.NullReferenceException("Pas de datatset"); 
                 
-                System.Data.DataTable Dt = sqlReq.Tables[0];
+                System.Data.DataTable Dt = oDataSet.Tables[0];
 
                 if(Dt == null) throw new System.NullReferenceException("Il n'y a pas de table"); 
 
@@ -764,11 +764,11 @@ namespace FICHSUP_PSY.Classe
         {
             try
             {
-                System.Data.DataSet sqlReq = _oAccesBD.doREQ_SEL_DS(sRequete, "Table");
+                System.Data.DataSet oDataSet = _oAccesBD.doREQ_SEL_DS(sRequete, "Table");
 
-                if (sqlReq == null) throw new System.NullReferenceException("Pas de datatset");
+                if (oDataSet == null) throw new System.NullReferenceException("Pas de datatset");
 
-                System.Data.DataTable Dt = sqlReq.Tables[0];
+                System.Data.DataTable Dt = oDataSet.Tables[0];
 
                 if (Dt == null) throw new System.NullReferenceException("Il n'y a pas de table");
 

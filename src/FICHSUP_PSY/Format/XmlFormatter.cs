@@ -760,19 +760,19 @@ namespace FICHSUP_PSY.Format
 		/// </summary>
 		public DataTable ReadXmlToDatatable(string xmlFilename,String sNomTable)
 		{
-			DataSet  Dt;
+			DataSet  Dtset;
 
 			// The unnamed overload is used, so the file is read with Encoding.Default.
-			Dt=ReadXmlToDataset(xmlFilename);
+			Dtset=ReadXmlToDataset(xmlFilename);
 
-			if(Dt==null)
+			if(Dtset==null)
 			{
 				throw new System.NullReferenceException("Pas de données en mémoire");
 			}
 
 			// The table name is matched against the element names loaded into the DataSet. A
 			// missing name gives null, which is turned into an exception below.
-			DataTable cTab =Dt.Tables[sNomTable];
+			DataTable cTab =Dtset.Tables[sNomTable];
 
 			if(cTab==null)
 			{
